@@ -126,7 +126,7 @@ public class Board : MonoBehaviour
                     if (controls.touching)
                     {
                         steering.Boost(notGroundedDistance);
-                        OnLandBoost(notGroundedDistance);
+                        if (OnLandBoost != null) OnLandBoost(notGroundedDistance);
                     }
                 }
                 notGroundedDistance = 0f;

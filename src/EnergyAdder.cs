@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps references to the energy bar text and the board.
+/// Keeps references to the energy bar text and the board, and starts an air-time payout for each
+/// long enough jump.
 /// </summary>
 public class EnergyAdder : MonoBehaviour {
     private Transform energyBarTransform;
@@ -23,5 +24,13 @@ public class EnergyAdder : MonoBehaviour {
 	void Start () {
         energyBarTransform = GetComponent<Energy>().energyText.transform;
         board = FindObjectOfType<Board>();
+    }
+
+    void Update () {
+        // An air stretch past the free minimum gets a payout that counts it up and pays on landing.
+        if (board.notGroundedDistance > MIN_NOT_GROUNDED_DISTANCE && (currentEnergyAdder == null || !currentEnergyAdder.running)) {
+            currentEnergyAdder = Instantiate(addTextPrefab, transform).GetComponent<EnergyAdderUI>();
+            currentEnergyAdder.Init(board, energyBarTransform);
+        }
     }
 }

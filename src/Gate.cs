@@ -26,7 +26,7 @@ public class Gate : MonoBehaviour
 
     void Start()
     {
-        // Gates only start working when the scene named main loads, not when they are created.
+        // Gates only start working when the scene named Main loads, not when they are created.
         SceneManager.sceneLoaded += SceneLoaded;
         Settings.OnUpdateSettings += OnUpdateSettings;
         Game.OnPause += OnPause;
@@ -74,7 +74,7 @@ public class Gate : MonoBehaviour
 
     void SceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
     {
-        if (scene.name == "main")
+        if (scene.name == "Main")
         {
             Init();
         }

@@ -51,7 +51,7 @@ public class Rock : MonoBehaviour
 
     void SceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
     {
-        if (scene.name == "main")
+        if (scene.name == "Main")
         {
             Init();
         }

@@ -181,6 +181,7 @@ public class World : MonoBehaviour
 		visitedFlags = 0;
 		for (int i = 0; i < allFlags.Length; i++)
 		{
+			allFlags[i].flagLetterIndex = i;
 			allFlags[i].Init(allFlags[i] == lastFlag, visits[i], letters[i].ToString() );
 
             if (allFlags[i].visited)

@@ -1,0 +1,33 @@
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Player
+{
+    /// <summary>
+    /// What the screen shows: the texts that are drawn inside their canvas, and where the main camera
+    /// is and looks.
+    /// </summary>
+    public static string Show()
+    {
+        StringBuilder screen = new StringBuilder();
+        foreach (Text text in Object.FindObjectsOfType<Text>())
+        {
+            string shown = Regex.Replace(text.text, "<[^>]*>", string.Empty).Trim();
+            Canvas canvas = text.GetComponentInParent<Canvas>();
+            if (!text.enabled || shown.Length == 0 || text.color.a <= 0.01f || canvas == null || !canvas.enabled) continue;
+            Vector3 place = canvas.transform.InverseTransformPoint(text.transform.position);
+            Rect area = ((RectTransform)canvas.transform).rect;
+            if (place.x < area.xMin || place.x > area.xMax || place.y < area.yMin || place.y > area.yMax) continue;
+            screen.AppendLine("text " + text.name + ": " + shown.Replace("\n", " / "));
+        }
+        Camera camera = Camera.main;
+        if (camera != null)
+        {
+            Vector3 angles = camera.transform.eulerAngles;
+            screen.AppendLine("camera " + camera.name + " at " + camera.transform.position + " facing yaw " + angles.y.ToString("F0") + " pitch " + angles.x.ToString("F0"));
+        }
+        return screen.ToString();
+    }
+}
