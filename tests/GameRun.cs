@@ -90,6 +90,28 @@ public sealed class GameRun : IDisposable
         Assert.Equal(Game.State.PLAYING, State);
     }
 
+    /// <summary>
+    /// Puts the board on the ground some way before the flag, heading for it.
+    /// </summary>
+    public static void PlaceBefore(Flag flag, float distance)
+    {
+        Steering steering = Find<Steering>();
+        Vector3 away = steering.transform.position - flag.transform.position;
+        away.y = 0f;
+        Vector3 start = flag.transform.position + away.normalized * distance;
+        steering.transform.position = World.instance.GetGroundAt(start);
+        steering.transform.rotation = Quaternion.LookRotation(-away);
+    }
+
+    /// <summary>
+    /// Saves the area to load at the next start, as picking it on the moon does.
+    /// </summary>
+    public static void SaveArea(int seed)
+    {
+        Settings.LoadNewArea(seed);
+        PlayerPrefs.Save();
+    }
+
     public bool ScreenShows(string text) { return Player.Show().Contains(text); }
 
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

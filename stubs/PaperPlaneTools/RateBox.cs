@@ -8,7 +8,7 @@ namespace PaperPlaneTools
 		static RateBox instance;
 
 		/// <summary>The store page GoToRateUrl opens.</summary>
-		public string rateUrl = "https://example.com/store/moon-board";
+		public string rateUrl = "https://store.example/app";
 
 		/// <summary>Made on first use.</summary>
 		public static RateBox Instance
