@@ -15,8 +15,8 @@ public class ArrivalTests
             run.ToFirstFlag();
             Flag start = World.instance.lastFlag;
             Flag next = World.instance.allFlags.First(f => !f.visited);
+            run.PlaceBefore(next.transform.position, 20f);
             run.Ride();
-            GameRun.PlaceBefore(next, 20f);
             Assert.True(run.Until(() => GameRun.State == Game.State.CAMERA_PAN, 3f));
             Assert.Equal(next, World.instance.lastFlag);
             Assert.True(next.visited);
@@ -36,8 +36,8 @@ public class ArrivalTests
             Assert.Equal(40f, Energy.instance.energy);
 
             // The flag just left is no arrival.
+            run.PlaceBefore(start.transform.position, 10f);
             run.Ride();
-            GameRun.PlaceBefore(start, 10f);
             run.Wait(1f);
             Assert.Equal(start, World.instance.lastFlag);
             Assert.Empty(Engine.Errors);

@@ -13,10 +13,10 @@ public class CompletionTests
             Flag last = World.instance.allFlags.First(f => !f.visited);
             MoonUI moon = GameRun.Find<MoonUI>();
             Menu menu = GameRun.Find<Menu>();
+            run.PlaceBefore(last.transform.position, 30f);
             run.Ride();
             Assert.True(run.Until(() => GameRun.State == Game.State.DIALOG, 2f), "no steering hint on the first area");
             run.Click("Dialog Button 1");
-            GameRun.PlaceBefore(last, 20f);
             Assert.True(run.Until(() => GameRun.State == Game.State.CAMERA_PAN, 3f));
             Assert.True(Settings.GetAreaCompleted(0));
             Assert.Equal(1, Settings.GetAreasCompletedOnPath());

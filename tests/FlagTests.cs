@@ -35,8 +35,8 @@ public class FlagTests
             Assert.True(Vector3.Angle(other.flagTransform.up * -1f, toCamera) < 1f, "the flag does not face the camera");
 
             // Reaching the other flag is saved; a restart resumes there with both visited.
+            run.PlaceBefore(other.transform.position, 20f);
             run.Ride();
-            GameRun.PlaceBefore(other, 20f);
             Assert.True(run.Until(() => World.instance.lastFlag == other, 5f), "never arrived");
             run.Restart();
             run.ToFirstFlag();

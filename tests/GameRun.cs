@@ -91,16 +91,18 @@ public sealed class GameRun : IDisposable
     }
 
     /// <summary>
-    /// Puts the board on the ground some way before the flag, heading for it.
+    /// While stopped at a flag: puts the board on the ground some way before the place, heading
+    /// along the direction (or from where the board is), and lets it settle there.
     /// </summary>
-    public static void PlaceBefore(Flag flag, float distance)
+    public void PlaceBefore(Vector3 place, float distance, Vector3 direction = default(Vector3))
     {
+        Assert.Equal(Game.State.AT_FLAG, State);
         Steering steering = Find<Steering>();
-        Vector3 away = steering.transform.position - flag.transform.position;
-        away.y = 0f;
-        Vector3 start = flag.transform.position + away.normalized * distance;
-        steering.transform.position = World.instance.GetGroundAt(start);
-        steering.transform.rotation = Quaternion.LookRotation(-away);
+        if (direction == Vector3.zero) direction = place - steering.transform.position;
+        direction.y = 0f;
+        steering.transform.position = World.instance.GetGroundAt(place - direction.normalized * distance);
+        steering.transform.rotation = Quaternion.LookRotation(direction);
+        Engine.Step();
     }
 
     /// <summary>
