@@ -290,6 +290,7 @@ public class Dialog : MonoBehaviour
                     // here.
                     StopAllCoroutines();
                     StartCoroutine(FadeRoutine(false));
+                    Game.instance.ShowDialog(false);
                 }
                 break;
             case TYPE.EXIT_LEVEL:
@@ -360,6 +361,7 @@ public class Dialog : MonoBehaviour
             case TYPE.RATE_GAME:
                 Application.OpenURL("https://www.game-site.example/support/");
                 StartCoroutine(FadeRoutine(false));
+                Game.instance.ShowDialog(false);
                 break;
             // The wait dialog has no visible buttons, and this keeps it open if button 2 is
             // pressed anyway.
