@@ -117,6 +117,10 @@ public static partial class Player
         energy.gameObject.AddComponent<EnergyAdder>().addTextPrefab = Prefabs.airTime;
         menu.pausedButtonText = NewButton("GO Button", timer, "GO", 0, -300, controls.TogglePause).GetComponentInChildren<Text>();
 
+        RectTransform safeArea = Ui("Safe Area", root, 0, 0, 0, 0);
+        safeArea.gameObject.tag = "ScreenRect";
+        canvas.gameObject.AddComponent<SafeAreaScaler>();
+
         BuildMenuPanels(menu, root);
         BuildDialog(root);
         return canvas;
