@@ -25,11 +25,11 @@ public static partial class Player
         services.AddComponent<Online>();
 
         BuildBoard();
-        BuildCamera();
         Canvas canvas = BuildCanvas(controls);
         BuildMoon(canvas);
         BuildSound();
         BuildSky();
+        BuildCamera();
     }
 
     static void BuildBoard()

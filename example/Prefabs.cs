@@ -45,7 +45,9 @@ public static class Prefabs
         area.isTrigger = true;
         area.radius = 6f;
         Flag flagScript = root.AddComponent<Flag>();
+        // The flag's model stands on its local z, as the flag script turns it (-90 on x).
         GameObject cloth = Shape("Flag Cloth", root.transform, Vector3.up * 3f);
+        cloth.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
         Shape("Flag Shadow", cloth.transform, Vector3.zero);
         flagScript.flagTransform = cloth.transform;
         flagScript.antennaPrefab = Shape("Antenna", null, Vector3.zero);
