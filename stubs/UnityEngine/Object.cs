@@ -198,7 +198,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
-                    if (!engineType && ((field.Attributes & FieldAttributes.NotSerialized) != 0 || !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (!engineType && (field.IsNotSerialized || !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
                     field.SetValue(to, CopyValue(field.GetValue(from), map));
                 }
             }
