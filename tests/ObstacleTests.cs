@@ -25,6 +25,14 @@ public class ObstacleTests
                 Assert.Equal(World.instance.GetGroundAt(r.transform.position).y, r.transform.position.y, 2);
             }
 
+            // Once Main has loaded, the terrain's rocks take a shade from the ground and gates near
+            // the camera hum.
+            run.Wait(2.5f);
+            Rock shaded = terrain.GetComponentsInChildren<Rock>().First();
+            Assert.EndsWith("   10", shaded.name);
+            Gate[] gates = terrain.GetComponentsInChildren<Gate>();
+            Assert.Contains(gates, g => g.GetComponent<AudioSource>().isPlaying);
+
             // Rocks and gates near the board get crosses on screen, gates the blue ones.
             Gate gate = terrain.GetComponentsInChildren<Gate>().First();
             Vector3 middle = gate.triggerObject.transform.position;
