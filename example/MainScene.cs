@@ -74,13 +74,13 @@ public static partial class Player
         Directions directions = canvas.gameObject.AddComponent<Directions>();
         directions.directionPrefab = Prefabs.direction;
 
-        // The riding HUD, hidden during pans.
+        // The riding HUD, hidden during pans; the hints that fade in and out sit beside it.
         RectTransform baseUI = Ui("Base UI", root, 0, 0, 800, 690);
         menu.baseUIObject = baseUI.gameObject;
         FlagLetterUI letters = Ui("Flag Letters", baseUI, 0, 300).gameObject.AddComponent<FlagLetterUI>();
         letters.flagLetterPrefab = Prefabs.flagLetter;
 
-        DistanceText distance = Ui("Distance", baseUI, 0, 120).gameObject.AddComponent<DistanceText>();
+        DistanceText distance = Ui("Distance", root, 0, 120).gameObject.AddComponent<DistanceText>();
         distance.distanceText = Label("Distance Label", distance.transform, "DISTANCE", -100, 20);
         distance.distanceNumberText = Label("Distance Number", distance.transform, "", -100, -20);
         distance.distanceRecordText = Label("Record Label", distance.transform, "RECORD", 100, 20);
@@ -93,14 +93,14 @@ public static partial class Player
         hud.blueCross = Placeholder("blue-cross");
         hud.obstacleCrossPrefab = Prefabs.obstacleCross;
 
-        DragAnimation drag = Ui("Drag Animation", baseUI, 0, -150).gameObject.AddComponent<DragAnimation>();
+        DragAnimation drag = Ui("Drag Animation", root, 0, -150).gameObject.AddComponent<DragAnimation>();
         drag.circleRectTransform = Picture("Drag Circle", drag.transform, 0, 0, 60, 60).rectTransform;
         drag.circleRectDottedTransform = Picture("Drag Circle Dotted", drag.transform, 0, 0, 60, 60).rectTransform;
         drag.text = Label("Drag Hint", drag.transform, "", 0, 60);
         drag.simpleText = Label("Drag Hint Simple", drag.transform, "DRAG TO STEER", 0, 100);
         Transparent(drag.gameObject);
 
-        DragTutorialOverlay overlay = Ui("Touch Feedback", baseUI).gameObject.AddComponent<DragTutorialOverlay>();
+        DragTutorialOverlay overlay = Ui("Touch Feedback", root).gameObject.AddComponent<DragTutorialOverlay>();
         overlay.dragCircle = Picture("Touch Circle", overlay.transform, 0, 0, 60, 60);
         overlay.dragCircleDotted = Picture("Touch Circle Dotted", overlay.transform, 0, 0, 60, 60);
         overlay.dragCircle.enabled = overlay.dragCircleDotted.enabled = false;
