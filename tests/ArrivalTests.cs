@@ -8,11 +8,8 @@ public class ArrivalTests
     [Fact]
     public void ArrivingPansRevealsTheLetterSavesAndPromptsARatingWithOneFlagLeft()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Flag start = World.instance.lastFlag;
             Flag next = World.instance.allFlags.First(f => !f.visited);
             run.PlaceBefore(next.transform.position, 20f);

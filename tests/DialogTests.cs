@@ -7,15 +7,9 @@ public class DialogTests
     [Fact]
     public void TheDialogTypesItsTextLabelsItsButtonsByTextIndexAndGivesTheStateBack()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
-            run.Click("Menu Button");
-            run.Wait(0.6f);
-            run.Click("Settings Button");
-            run.Wait(0.6f);
+            run.ToSettings();
             run.Click("Rate Button");
             Assert.Equal(Game.State.DIALOG, GameRun.State);
             Dialog dialog = Dialog.instance;

@@ -8,11 +8,8 @@ public class EnergyTests
     [Fact]
     public void EnergyRunsDownAirTimePaysAGateAddsTenAndAtZeroTheGameIsOverAndResets()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Energy energy = Energy.instance;
             Assert.Equal("40.00", energy.energyText.text);
 

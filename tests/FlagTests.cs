@@ -7,11 +7,8 @@ public class FlagTests
     [Fact]
     public void FlagsStandAtTheGeneratedPlacesWithLettersAndPropsAndResumeFromTheSave()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Flag[] flags = World.instance.allFlags;
             Assert.Equal(3, flags.Length);
             float scale = World.instance.GetComponent<Terrain>().terrainData.size.x / MapMagic.MapMagic.instance.resolution;

@@ -54,6 +54,30 @@ public sealed class GameRun : IDisposable
     public void Wait(float seconds) { Engine.Run(seconds); }
 
     /// <summary>
+    /// A run started in the area of that seed and standing at its first flag.
+    /// </summary>
+    public static GameRun AtFlag(int area)
+    {
+        GameRun run = new GameRun();
+        SaveArea(area);
+        run.Restart();
+        run.ToFirstFlag();
+        return run;
+    }
+
+    /// <summary>
+    /// From a flag, through the menu to the settings screen.
+    /// </summary>
+    public void ToSettings()
+    {
+        Click("Menu Button");
+        Wait(0.6f);
+        Click("Settings Button");
+        Wait(0.6f);
+        Assert.Equal(Game.State.SETTINGS, State);
+    }
+
+    /// <summary>
     /// Boots through the logo and the terrain into the Main scene and waits out the intro pan.
     /// </summary>
     public void ToFirstFlag()

@@ -7,11 +7,8 @@ public class MarkerTests
     [Fact]
     public void FlagsOnScreenGetDistanceAndLetterLabelsUnvisitedOnesOffScreenGetEdgeArrowsAndLabelsStagger()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Flag[] flags = World.instance.allFlags;
             DirectionArrow[] arrows = Object.FindObjectsOfType<DirectionArrow>();
             Assert.Equal(flags.Length, arrows.Length);

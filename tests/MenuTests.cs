@@ -7,11 +7,8 @@ public class MenuTests
     [Fact]
     public void GoStopAndEscapePauseTheMenuShowsTheMoonSettingsSlideInAndEscapeQuits()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Menu menu = GameRun.Find<Menu>();
             Camera camera = Camera.main;
             run.Ride();
@@ -60,11 +57,8 @@ public class MenuTests
     [Fact]
     public void TheMenusLastFlagButtonTakesTheBoardBackToTheFlag()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Steering steering = GameRun.Find<Steering>();
             run.Ride();
             run.Wait(2f);

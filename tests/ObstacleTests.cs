@@ -8,11 +8,8 @@ public class ObstacleTests
     [Fact]
     public void RocksComeAroundTheBoardKnockItBackCancelAGatePassAndShowCrossesNearby()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Board board = GameRun.Find<Board>();
             Transform terrain = GameRun.Find<Terrain>().transform;
             Rock[] around = Object.FindObjectsOfType<Rock>().Where(r => !r.transform.IsChildOf(terrain)).ToArray();

@@ -8,11 +8,8 @@ public class RidingTests
     [Fact]
     public void DragSteersReleaseJumpsTouchInTheAirSlamsLandingWhileTouchingBoostsAndHeightSlowsTime()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Steering steering = GameRun.Find<Steering>();
             Board board = GameRun.Find<Board>();
             Controls controls = GameRun.Find<Controls>();
@@ -65,11 +62,8 @@ public class RidingTests
     [Fact]
     public void ASwipeAtTheReleaseSpinsTheBoard()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             Transform mesh = GameRun.Find<Tricks>().transform;
             Quaternion rest = mesh.localRotation;
             run.Ride();

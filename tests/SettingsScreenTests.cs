@@ -5,24 +5,12 @@ using Xunit;
 
 public class SettingsScreenTests
 {
-    static void ToSettings(GameRun run)
-    {
-        GameRun.SaveArea(345355);
-        run.Restart();
-        run.ToFirstFlag();
-        run.Click("Menu Button");
-        run.Wait(0.6f);
-        run.Click("Settings Button");
-        run.Wait(0.6f);
-        Assert.Equal(Game.State.SETTINGS, GameRun.State);
-    }
-
     [Fact]
     public void TogglesSaveTheirSettingAndTheSoundFollows()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            ToSettings(run);
+            run.ToSettings();
             AudioSource[] sources = GameRun.Find<SoundManager>().GetComponents<AudioSource>();
             Image musicKnob = GameObject.Find("Music Knob").GetComponent<Image>();
             Assert.True(musicKnob.rectTransform.anchoredPosition.x > 0f);
@@ -61,9 +49,9 @@ public class SettingsScreenTests
     [Fact]
     public void EraseRateAboutAndPurchaseAnswerAndTheStoreUnlocksNothing()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            ToSettings(run);
+            run.ToSettings();
             Settings.UpdateRecordDistance(120f);
 
             run.Click("Purchase Button");

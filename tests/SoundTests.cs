@@ -7,11 +7,8 @@ public class SoundTests
     [Fact]
     public void EffectsPlayByIdTheAreasMusicFadesInTheRideIsHeardAndLowEnergyTicks()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             SoundManager sound = GameRun.Find<SoundManager>();
             AudioSource[] sources = sound.GetComponents<AudioSource>();
             Assert.Equal("start", sources[0].lastOneShot.name);

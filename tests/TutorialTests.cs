@@ -53,11 +53,8 @@ public class TutorialTests
     [Fact]
     public void RunningOutOfTimeExplainsTimeTwiceAtMost()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.AtFlag(345355))
         {
-            GameRun.SaveArea(345355);
-            run.Restart();
-            run.ToFirstFlag();
             for (int round = 1; round <= 3; round++)
             {
                 run.Ride();
@@ -82,12 +79,9 @@ public class TutorialTests
     [Fact]
     public void CompletingTheLastAreaOfThePathTellsTheEnding()
     {
-        using (GameRun run = new GameRun())
+        int last = Settings.PATH_LEVEL_SEEDS[Settings.PATH_LEVEL_SEEDS.Length - 1];
+        using (GameRun run = GameRun.AtFlag(last))
         {
-            int last = Settings.PATH_LEVEL_SEEDS[Settings.PATH_LEVEL_SEEDS.Length - 1];
-            GameRun.SaveArea(last);
-            run.Restart();
-            run.ToFirstFlag();
             Flag goal = World.instance.allFlags.First(f => !f.visited);
             run.PlaceBefore(goal.transform.position, 20f);
             run.Ride();
