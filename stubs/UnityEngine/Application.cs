@@ -21,9 +21,7 @@ namespace UnityEngine
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-player");
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static string persistentDataPath { get { return dataDirectory; } }
-        public static int targetFrameRate = -1;
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 

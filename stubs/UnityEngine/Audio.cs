@@ -19,7 +19,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool mute;
         public bool loop;
-        public bool playOnAwake = true;
 
         /// <summary>
         /// The stand-in's record of the last one-shot played and how many have played.

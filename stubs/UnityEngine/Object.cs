@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName ?? string.Empty; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static bool operator ==(Object x, Object y)
@@ -75,12 +73,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, Time.time + t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

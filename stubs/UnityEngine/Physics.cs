@@ -28,7 +28,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
 
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? string.Empty : string.Empty; }
     }
 
     public struct RaycastHit
@@ -43,7 +42,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public int cullingMask = -1;
         public float[] layerCullDistances = new float[32];
@@ -30,8 +29,6 @@ namespace UnityEngine
         }
 
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect { get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; } }
 
         /// <summary>
@@ -84,7 +81,6 @@ namespace UnityEngine
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { if (block != null) dest.CopyFrom(block); }
 
         void SetShared(int index, Material value)
         {
@@ -118,8 +114,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < positions.Length && i < points.Length; i++) points[i] = positions[i];
         }
-
-        public Vector3 GetPosition(int index) { return points[index]; }
     }
 
     public class Shader : Object
@@ -136,7 +130,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
 
         public Shader shader;
 
@@ -147,25 +140,21 @@ namespace UnityEngine
             shader = source.shader;
             name = source.name;
             properties = new Dictionary<string, object>(source.properties);
-            keywords = new HashSet<string>(source.keywords);
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public bool HasProperty(string name) { return properties.ContainsKey(name); }
         public void SetFloat(string name, float value) { properties[name] = value; }
         public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public Color GetColor(string name) { return properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
-        public Vector4 GetVector(string name) { return properties.TryGetValue(name, out object v) && v is Vector4 c ? c : Vector4.zero; }
         public void SetMatrix(string name, Matrix4x4 value) { properties[name] = value; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public Texture GetTexture(string name) { return properties.TryGetValue(name, out object v) ? v as Texture : null; }
-        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+        /// <summary>
+        /// No shader variants are compiled here, so there is no keyword to turn off.
+        /// </summary>
+        public void DisableKeyword(string keyword) { }
 
         internal override Object CloneAsset() { return new Material(this); }
     }
@@ -175,15 +164,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
         public void SetColor(string name, Color value) { properties[name] = value; }
-        public Color GetColor(string name) { return properties.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
-        public void SetFloat(string name, float value) { properties[name] = value; }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            properties.Clear();
-            foreach (KeyValuePair<string, object> p in other.properties) properties[p.Key] = p.Value;
-        }
     }
 
     public class Texture : Object

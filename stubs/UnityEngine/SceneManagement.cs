@@ -29,25 +29,11 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data == null ? null : data.name; } }
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
         public int handle { get { return data == null ? 0 : data.handle; } }
-        public bool isLoaded { get { return data != null && (Engine.loadedScenes.Contains(data) || data == Engine.DontDestroyScene); } }
-        public bool IsValid() { return data != null; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in Engine.objects)
-            {
-                if (!go.destroyed && !go.isPrefab && go.transform.parent == null && go.sceneData == data) roots.Add(go);
-            }
-            return roots.ToArray();
-        }
     }
 
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount { get { return Engine.loadedScenes.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene()); }
 

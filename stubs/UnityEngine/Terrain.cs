@@ -10,12 +10,6 @@ namespace UnityEngine
         public Material materialTemplate;
         public float heightmapPixelError = 5f;
 
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            Vector3 size = terrainData.size;
-            Vector3 local = worldPosition - transform.position;
-            return terrainData.GetInterpolatedHeight(Mathf.Clamp01(local.x / size.x), Mathf.Clamp01(local.z / size.z));
-        }
     }
 
     public sealed class TerrainData : Object
@@ -37,16 +31,6 @@ namespace UnityEngine
             {
                 resolution = Mathf.Clamp(value, 33, 4097);
                 heights = new float[resolution, resolution];
-            }
-        }
-
-        public int alphamapResolution
-        {
-            get { return alphaResolution; }
-            set
-            {
-                alphaResolution = Mathf.Clamp(value, 16, 2048);
-                alphamaps = new float[alphaResolution, alphaResolution, alphamapLayers];
             }
         }
 
@@ -77,14 +61,6 @@ namespace UnityEngine
         /// <summary>
         /// Heights 0..1 of size.y, indexed [z, x] as Unity does.
         /// </summary>
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            float[,] result = new float[height, width];
-            for (int z = 0; z < height; z++)
-                for (int x = 0; x < width; x++) result[z, x] = heights[yBase + z, xBase + x];
-            return result;
-        }
-
         public void SetHeights(int xBase, int yBase, float[,] values)
         {
             for (int z = 0; z < values.GetLength(0); z++)
@@ -119,14 +95,6 @@ namespace UnityEngine
                 for (int i = 0; i < width; i++)
                     for (int l = 0; l < alphamapLayers; l++) result[j, i, l] = alphamaps[y + j, x + i, l];
             return result;
-        }
-
-        public void SetAlphamaps(int x, int y, float[,,] map)
-        {
-            if (map.GetLength(2) != alphamapLayers) alphamaps = new float[alphaResolution, alphaResolution, map.GetLength(2)];
-            for (int j = 0; j < map.GetLength(0); j++)
-                for (int i = 0; i < map.GetLength(1); i++)
-                    for (int l = 0; l < map.GetLength(2); l++) alphamaps[y + j, x + i, l] = map[j, i, l];
         }
 
         public void RefreshPrototypes() { }

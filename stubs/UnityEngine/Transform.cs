@@ -56,20 +56,11 @@ namespace UnityEngine
             return null;
         }
 
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-
         public void SetAsLastSibling()
         {
             if (parentValue == null) return;
             parentValue.children.Remove(this);
             parentValue.children.Add(this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            if (parentValue == null) return;
-            parentValue.children.Remove(this);
-            parentValue.children.Insert(0, this);
         }
 
         public bool IsChildOf(Transform parent)
@@ -117,9 +108,6 @@ namespace UnityEngine
             return new Vector3(Divide(p.x, localScaleValue.x), Divide(p.y, localScaleValue.y), Divide(p.z, localScaleValue.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -144,10 +132,6 @@ namespace UnityEngine
         {
             rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
         }
-
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotationValue * Quaternion.AngleAxis(angle, axis); }
-
-        public void Translate(Vector3 translation) { localPositionValue += translation; }
 
         /// <summary>
         /// Instantiate copies the local placement; the children are copied by the clone itself.

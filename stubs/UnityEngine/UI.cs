@@ -39,7 +39,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -105,7 +104,6 @@ namespace UnityEngine.UI
     [RequireRectTransform]
     public class LayoutElement : MonoBehaviour
     {
-        public float preferredWidth = -1f;
         public float preferredHeight = -1f;
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine.Video
         public VideoClip clip;
         public bool waitForFirstFrame;
         public RenderTexture targetTexture;
-        public bool isLooping = true;
 
         public bool isPlaying { get; private set; }
 

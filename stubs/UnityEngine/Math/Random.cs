@@ -69,18 +69,6 @@ namespace UnityEngine
             get { lock (gate) return NextOnSphere(); }
         }
 
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                lock (gate)
-                {
-                    Vector3 dir = NextOnSphere();
-                    return dir * (float)System.Math.Cbrt(NextFloat());
-                }
-            }
-        }
-
         // Uniform on the sphere: z uniform in -1..1, longitude uniform.
         private static Vector3 NextOnSphere()
         {
