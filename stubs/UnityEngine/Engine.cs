@@ -553,15 +553,14 @@ namespace UnityEngine
 
         static class Messages
         {
-            static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+            static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
             /// <summary>
             /// The most derived method of the name, public or not, as Unity calls it.
             /// </summary>
             internal static MethodInfo Find(Type type, string name, bool withArgument)
             {
-                string key = type.FullName + ":" + name;
-                if (cache.TryGetValue(key, out MethodInfo found)) return found;
+                if (cache.TryGetValue((type, name), out MethodInfo found)) return found;
                 for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -570,7 +569,7 @@ namespace UnityEngine
                     }
                     if (found != null) break;
                 }
-                cache[key] = found;
+                cache[(type, name)] = found;
                 return found;
             }
         }

@@ -138,7 +138,7 @@ namespace UnityEngine
             for (Transform t = transformValue; t != null; t = t.parent)
             {
                 T found = t.gameObject.GetComponent<T>();
-                if (found != null && !found.Equals(null)) return found;
+                if (found != null) return found;
             }
             return default(T);
         }
