@@ -67,7 +67,14 @@ namespace UnityEngine
             set { Application.dataDirectory = value; PlayerPrefs.Unload(); }
         }
 
-        public static void SetScreen(int width, int height) { Screen.Set(width, height); }
+        /// <summary>
+        /// A new screen size; root canvases take it at once.
+        /// </summary>
+        public static void SetScreen(int width, int height)
+        {
+            Screen.Set(width, height);
+            foreach (Object o in FindAll(typeof(Canvas))) ((Canvas)o).FitScreen();
+        }
 
         public static void PointerDown(float x, float y) { Input.Press(new Vector3(x, y, 0f)); }
         public static void PointerMove(float x, float y) { Input.Move(new Vector3(x, y, 0f)); }
@@ -103,7 +110,6 @@ namespace UnityEngine
         {
             ProcessLoads();
             Time.Advance(FrameTime);
-            foreach (Object o in FindAll(typeof(Canvas))) ((Canvas)o).FitScreen();
             RunStarts();
             PhysicsStep();
             Send("Update", true);
