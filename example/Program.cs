@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -79,18 +78,10 @@ public static class Program
         return float.Parse(parts[index], CultureInfo.InvariantCulture);
     }
 
-    /// <summary>
-    /// Presses the button on the active GameObject of that name, as a tap on it would.
-    /// </summary>
     static void Click(string name)
     {
-        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
-        {
-            if (button.name != name) continue;
-            if (button.interactable) button.onClick.Invoke();
-            else Console.WriteLine(name + " is not interactable");
-            return;
-        }
-        Console.WriteLine("no button " + name + " on screen");
+        Button button = Player.Press(name);
+        if (button == null) Console.WriteLine("no button " + name + " on screen");
+        else if (!button.interactable) Console.WriteLine(name + " is not interactable");
     }
 }

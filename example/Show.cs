@@ -6,6 +6,21 @@ using UnityEngine.UI;
 public static partial class Player
 {
     /// <summary>
+    /// Presses the button on the active GameObject of that name, as a tap on it would (only when
+    /// it is interactable); null when no such button is on screen.
+    /// </summary>
+    public static Button Press(string name)
+    {
+        foreach (Button button in Object.FindObjectsOfType<Button>())
+        {
+            if (button.name != name) continue;
+            if (button.interactable) button.onClick.Invoke();
+            return button;
+        }
+        return null;
+    }
+
+    /// <summary>
     /// What the screen shows: the texts that are drawn inside their canvas, and where the main camera
     /// is and looks.
     /// </summary>

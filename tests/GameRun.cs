@@ -87,17 +87,10 @@ public sealed class GameRun : IDisposable
 
     public void Click(string name)
     {
-        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
-        {
-            if (button.name == name)
-            {
-                Assert.True(button.interactable, name + " is not interactable");
-                button.onClick.Invoke();
-                Engine.Step();
-                return;
-            }
-        }
-        Assert.Fail("no active button " + name);
+        Button button = Player.Press(name);
+        Assert.True(button != null, "no active button " + name);
+        Assert.True(button.interactable, name + " is not interactable");
+        Engine.Step();
     }
 
     public void Down(float x, float y) { Engine.PointerDown(x, y); Engine.Step(); }
