@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The scenes before the game: the logo, one terrain scene for each terrain type (its generator
-/// graph, the loader and the loading camera) and the loading screen's defaults.
+/// graph, the loader, the loading camera and the generating message) and the loading screen's
+/// defaults.
 /// </summary>
 public static partial class Player
 {
@@ -40,6 +41,12 @@ public static partial class Player
         camera.AddComponent<Camera>();
         camera.AddComponent<LoadingCamera>();
         camera.AddComponent<AspectRatioEnforcer>();
+
+        // Each terrain load brings its own "terrain is generating" message.
+        Canvas canvas = NewCanvas("Generating Canvas");
+        GameObject message = Ui("Generating Terrain Message", canvas.transform).gameObject;
+        message.AddComponent<GeneratingTerrainMessage>();
+        Label("Generating Text", message.transform, "", 0, -120).gameObject.AddComponent<GenerateUI>();
     }
 
     /// <summary>
@@ -119,9 +126,5 @@ public static partial class Player
         loading.seedText = Label("Coordinates", canvas.transform, "", 0, 80);
         loading.typeImage = Picture("Terrain Type", canvas.transform, 0, 0, 64, 64);
         loading.progressBar = Picture("Progress Bar", canvas.transform, 0, -80, 300, 10);
-
-        GameObject message = Ui("Generating Terrain Message", canvas.transform).gameObject;
-        message.AddComponent<GeneratingTerrainMessage>();
-        Label("Generating Text", message.transform, "", 0, -120).gameObject.AddComponent<GenerateUI>();
     }
 }

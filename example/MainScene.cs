@@ -74,10 +74,11 @@ public static partial class Player
         Directions directions = canvas.gameObject.AddComponent<Directions>();
         directions.directionPrefab = Prefabs.direction;
 
-        // The riding HUD, hidden during pans; the hints that fade in and out sit beside it.
+        // The riding HUD, hidden during pans; the flag letters (revealed during the arrival pan)
+        // and the hints that fade in and out sit beside it.
         RectTransform baseUI = Ui("Base UI", root, 0, 0, 800, 690);
         menu.baseUIObject = baseUI.gameObject;
-        FlagLetterUI letters = Ui("Flag Letters", baseUI, 0, 300).gameObject.AddComponent<FlagLetterUI>();
+        FlagLetterUI letters = Ui("Flag Letters", root, 0, 300).gameObject.AddComponent<FlagLetterUI>();
         letters.flagLetterPrefab = Prefabs.flagLetter;
 
         DistanceText distance = Ui("Distance", root, 0, 120).gameObject.AddComponent<DistanceText>();
@@ -102,7 +103,7 @@ public static partial class Player
 
         DragTutorialOverlay overlay = Ui("Touch Feedback", root).gameObject.AddComponent<DragTutorialOverlay>();
         overlay.dragCircle = Picture("Touch Circle", overlay.transform, 0, 0, 60, 60);
-        overlay.dragCircleDotted = Picture("Touch Circle Dotted", overlay.transform, 0, 0, 60, 60);
+        overlay.dragCircleDotted = Picture("Touch Circle Dotted", overlay.dragCircle.transform, 0, 0, 60, 60);
         overlay.dragCircle.enabled = overlay.dragCircleDotted.enabled = false;
 
         Label("Time Adder", baseUI, "", 0, 200).gameObject.AddComponent<TimeAdderUI>();
@@ -251,6 +252,8 @@ public static partial class Player
         sound.constantNoiseFilter = sound.constantNoiseSource[0].gameObject.AddComponent<AudioLowPassFilter>();
         sound.constantNoiseHighFilter = sound.constantNoiseSource[1].gameObject.AddComponent<AudioHighPassFilter>();
         sound.tickSource = Source("Energy Tick", soundObject, 10f, false);
+        // At the level its fade in goes to.
+        sound.tickSource.volume = 0.5f;
         sound.flyHumSource = Source("Fly Hum", soundObject, 2f, true);
     }
 
@@ -260,6 +263,8 @@ public static partial class Player
         source.clip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
         source.loop = loop;
         source.volume = 0f;
+        // The looping ride sounds play on awake; the game only sets their volume, pitch and filters.
+        if (loop) source.Play();
         return source;
     }
 

@@ -46,7 +46,7 @@ public static class Prefabs
         area.radius = 6f;
         Flag flagScript = root.AddComponent<Flag>();
         // The flag's model stands on its local z, as the flag script turns it (-90 on x).
-        GameObject cloth = Shape("Flag Cloth", root.transform, Vector3.up * 3f);
+        GameObject cloth = Shape("Flag Cloth", root.transform, Vector3.zero);
         cloth.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
         Shape("Flag Shadow", cloth.transform, Vector3.zero);
         flagScript.flagTransform = cloth.transform;

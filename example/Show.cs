@@ -21,8 +21,8 @@ public static partial class Player
     }
 
     /// <summary>
-    /// What the screen shows: the texts that are drawn inside their canvas, and where the main camera
-    /// is and looks.
+    /// What the screen shows: the texts that are drawn inside their canvas, where the main camera
+    /// is and looks, and what is heard: each playing audio source.
     /// </summary>
     public static string Show()
     {
@@ -42,6 +42,10 @@ public static partial class Player
         {
             Vector3 angles = camera.transform.eulerAngles;
             screen.AppendLine("camera " + camera.name + " at " + camera.transform.position + " facing yaw " + angles.y.ToString("F0") + " pitch " + angles.x.ToString("F0"));
+        }
+        foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
+        {
+            if (source.isPlaying) screen.AppendLine("sound " + source.name + ": " + source.clip.name + " volume " + source.volume.ToString("F2"));
         }
         return screen.ToString();
     }

@@ -20,6 +20,7 @@ public class EnergyAdder : MonoBehaviour {
 
     private EnergyAdderUI currentEnergyAdder;
     private TimeAdderUI currentTimeAdder;
+    private bool stretchPaid;
 
 	void Start () {
         energyBarTransform = GetComponent<Energy>().energyText.transform;
@@ -27,8 +28,12 @@ public class EnergyAdder : MonoBehaviour {
     }
 
     void Update () {
-        // An air stretch past the free minimum gets a payout that counts it up and pays on landing.
-        if (board.notGroundedDistance > MIN_NOT_GROUNDED_DISTANCE && (currentEnergyAdder == null || !currentEnergyAdder.running)) {
+        // An air stretch past the free minimum gets one payout that counts it up and pays on
+        // landing; the next only once the board is down again.
+        if (board.notGroundedDistance <= MIN_NOT_GROUNDED_DISTANCE) {
+            stretchPaid = false;
+        } else if (!stretchPaid) {
+            stretchPaid = true;
             currentEnergyAdder = Instantiate(addTextPrefab, transform).GetComponent<EnergyAdderUI>();
             currentEnergyAdder.Init(board, energyBarTransform);
         }

@@ -101,6 +101,12 @@ public class Menu : MonoBehaviour
 		{
 			m.enabled = !start;
 		}
+
+		// A pan that hands back a stop at a flag (the arrival's) brings the stopped layout back.
+		if (!start && Game.instance.state == Game.State.AT_FLAG)
+		{
+			OnReset(false);
+		}
 	}
 
 	IEnumerator DummyRoutine()
@@ -121,7 +127,7 @@ public class Menu : MonoBehaviour
 		menuButton.gameObject.SetActive(true);
 		flagLetterUI.gameObject.SetActive(true);
 
-		// Temporarily, since the two first menu icons don't reset where they're supposed to...
+		// Parked off screen during the pan; OnCameraPan puts them back when it ends.
 		menuParentRectTransform.anchoredPosition = new Vector3(999999, 0, 0);
 		menuParentMoonRectTransform.anchoredPosition = new Vector3(999999, 0, 0);
 	}

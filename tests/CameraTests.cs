@@ -86,6 +86,8 @@ public class CameraTests
             Assert.True(Camera.main.transform.position.y > start.transform.position.y + 15f, "the pan does not start above the flag");
             run.ToFirstFlag();
             Assert.True(Vector3.Distance(Camera.main.transform.position, start.transform.position) < 8f);
+            Vector3 seen = Camera.main.WorldToScreenPoint(start.transform.position + Vector3.up * 3f);
+            Assert.True(seen.z > 0f && seen.y > 0f && seen.y < Screen.height, "the pan ends off the flag's centre: " + seen);
             GridLayoutGroup grid = GameRun.Find<SettingsGrid>().GetComponent<GridLayoutGroup>();
             Assert.Equal(GridLayoutGroup.Constraint.FixedRowCount, grid.constraint);
             Assert.Equal(2, grid.constraintCount);

@@ -39,6 +39,18 @@ public class EnergyTests
             run.Wait(0.1f);
             Assert.True(energy.energy > before + 0.5f, "the landing paid nothing");
 
+            // A touch in the air slams the board down and sends the payout off: still one payout.
+            run.Wait(1.5f);
+            run.Up(640, 200);
+            board.ySpeed = 9f;
+            Assert.True(run.Until(() => board.notGroundedDistance > 12f, 2f));
+            run.Down(640, 200);
+            int payouts = 0;
+            run.Until(() => { payouts = Mathf.Max(payouts, Object.FindObjectsOfType<EnergyAdderUI>().Length); return board.grounded; }, 2f);
+            run.Wait(0.2f);
+            Assert.Equal(1, Mathf.Max(payouts, Object.FindObjectsOfType<EnergyAdderUI>().Length));
+            run.Up(640, 200);
+
             // Out of energy: the game-over pan, the distance and the record, then back at the flag.
             energy.energy = 0.3f;
             Assert.True(run.Until(() => GameRun.State == Game.State.GAME_OVER, 1f));

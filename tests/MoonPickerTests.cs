@@ -46,6 +46,7 @@ public class MoonPickerTests
             run.Click("Dialog Button 1");
             Assert.Equal(Game.State.LOADING, GameRun.State);
             Assert.True(LoadingCanvas.instance.gameObject.activeSelf);
+            Assert.True(run.Until(() => run.ScreenShows("Generating Text: Generating terrain"), 5f), "no generating message for the new area");
             Assert.True(run.Until(() => GameRun.State == Game.State.AT_FLAG, 30f), "the new area never loaded");
             Assert.Equal(355005, Settings.GetLastLoadedAreaSeed());
             Assert.Equal(3, World.instance.allFlags.Length);

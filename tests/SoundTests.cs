@@ -31,14 +31,19 @@ public class SoundTests
             run.Wait(1f);
             Assert.True(sources[1].volume > volume, "the music does not fade in");
 
-            // The ride's noise follows the speed; low energy ticks in time with what is left.
+            // The ride's noise follows the speed, the hum sounds in the air, and low energy ticks
+            // in time with what is left.
             Assert.True(run.Until(() => GameRun.State == Game.State.AT_FLAG, 5f));
             run.Ride();
             run.Wait(1f);
+            Assert.True(sound.constantNoiseSource[0].isPlaying && sound.constantNoiseSource[1].isPlaying);
             Assert.True(sound.constantNoiseSource[1].volume > 0f);
+            run.Up(640, 200);
+            GameRun.Find<Board>().ySpeed = 9f;
+            Assert.True(run.Until(() => sound.flyHumSource.isPlaying && sound.flyHumSource.volume > 0f, 1f), "no hum in the air");
             Energy.instance.energy = 8f;
             run.Wait(0.5f);
-            Assert.True(sound.tickSource.isPlaying);
+            Assert.True(sound.tickSource.isPlaying && sound.tickSource.volume > 0f);
             Assert.InRange(sound.tickSource.time, 10f - Energy.instance.energy - 0.35f, 10f - Energy.instance.energy + 0.35f);
             Energy.instance.energy = 30f;
             run.Wait(0.1f);

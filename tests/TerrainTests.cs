@@ -18,6 +18,7 @@ public class TerrainTests
             Assert.Equal("type_02", loading.typeImage.sprite.name);
             GameObject message = GameRun.Find<GeneratingTerrainMessage>().transform.GetChild(0).gameObject;
             Assert.True(run.Until(() => message.activeSelf, 1f), "the generating message never showed");
+            Assert.True(run.Until(() => run.ScreenShows("Generating Text: Generating terrain"), 1f), "the terrain was applied before the message was seen");
             float steps = (loading.progressBar.fillAmount + 0.05f) * 8f;
             Assert.True(Mathf.Abs(steps - Mathf.Round(steps)) < 0.001f && steps >= 0f && steps <= 8f, "the progress bar is not on its steps");
 

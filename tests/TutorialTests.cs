@@ -37,6 +37,8 @@ public class TutorialTests
             Assert.True(touch.dragCircle.enabled);
             run.Up(700, 300);
             Assert.True(touch.dragCircleDotted.enabled);
+            Assert.NotEqual(0f, touch.dragCircle.rectTransform.anchoredPosition.x);
+            Assert.Equal(touch.dragCircle.transform.position, touch.dragCircleDotted.transform.position);
 
             Assert.True(Showing(run, 14), "no jump hint at the trigger");
             Assert.Equal(new[] { "ArriveOnTutorialTrigger1" }, AnalyticsManager.instance.events);

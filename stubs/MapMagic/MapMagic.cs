@@ -50,8 +50,9 @@ namespace MapMagic
 		}
 
 		/// <summary>
-		/// Waits a frame so scene objects loaded this frame have started and subscribed, raises
-		/// OnGenerateStarted, and waits one more frame before the work.
+		/// Waits a frame so scene objects loaded this frame have started and subscribed, and raises
+		/// OnGenerateStarted; the generators run on a later frame, and their result is applied on
+		/// the frame after that, as the real generator applies its threads' work.
 		/// </summary>
 		IEnumerator GenerateRoutine()
 		{
@@ -64,6 +65,8 @@ namespace MapMagic
 			CoordRect rect = new CoordRect(0, 0, resolution, resolution);
 			Chunk.Size size = new Chunk.Size(resolution, terrainSize, terrainHeight);
 			if (!Step(() => { foreach (Generator gen in gens.list) gen.Generate(rect, results, size, seed); })) yield break;
+			yield return null;
+
 			if (OnGenerateCompleted != null) OnGenerateCompleted(terrain);
 			if (!Step(() => Apply(results))) yield break;
 			if (OnApplyCompleted != null) OnApplyCompleted(terrain);
