@@ -19,10 +19,12 @@ public class AspectRatioEnforcer : MonoBehaviour {
             float currentAspectRatio = (float)Screen.width / (float)Screen.height;
             float wantedAspectRatio = 16f / 9f;
             // On a 4:3 screen this gives 0.75, a viewport 0.75 high with offset 0.125. Screens
-            // wider than 16:9 give a ratio above 1 and a negative offset.
+            // wider than 16:9 give a ratio above 1: they are pillarboxed to 1 / ratio wide instead.
             float heightRatio = currentAspectRatio / wantedAspectRatio;
+            float widthRatio = Mathf.Min(1f, 1f / heightRatio);
+            heightRatio = Mathf.Min(1f, heightRatio);
             float offset = (1f - heightRatio) * 0.5f;
-            camera.rect = new Rect(0f, offset, 1f, heightRatio);
+            camera.rect = new Rect((1f - widthRatio) * 0.5f, offset, widthRatio, heightRatio);
         }
 
         //width < height
@@ -30,9 +32,12 @@ public class AspectRatioEnforcer : MonoBehaviour {
             float currentAspectRatio = (float)Screen.width / (float)Screen.height;
             float wantedAspectRatio = 9f / 16f;
             // Portrait 3:4 (0.75) gives 0.5625 / 0.75 = 0.75 width, centered with offset 0.125.
+            // Screens taller than 9:16 give a ratio above 1: they are letterboxed to 1 / ratio high.
             float widthRatio = wantedAspectRatio / currentAspectRatio;
+            float heightRatio = Mathf.Min(1f, 1f / widthRatio);
+            widthRatio = Mathf.Min(1f, widthRatio);
             float offset = (1f - widthRatio) * 0.5f;
-            camera.rect = new Rect(offset, 0f, widthRatio, 1f);
+            camera.rect = new Rect(offset, (1f - heightRatio) * 0.5f, widthRatio, heightRatio);
 
         }
 

@@ -30,10 +30,10 @@ public class BlobShadow : MonoBehaviour {
                 boardX = 360f - boardX;
             }
             boardX = Mathf.Abs(boardX) / 90f;
-            // Any pitch of 45 degrees or more keeps the full aspect. A flat airborne board gives
-            // 0; 22.5 degrees gives half.
+            // A flat airborne board keeps the full aspect; 22.5 degrees gives half, and any pitch
+            // of 45 degrees or more gives 0.
             boardX = Mathf.Clamp01(boardX * 2f);
-            projector.aspectRatio = defaultAspect * boardX;
+            projector.aspectRatio = defaultAspect * (1f - boardX);
         } else {
             projector.aspectRatio = defaultAspect;
         }

@@ -16,7 +16,13 @@ public class CurrentAreaMarker : MonoBehaviour
     {
         defaultScale = transform.localScale;
         renderer = GetComponent<Renderer>();
+    }
 
+    /// <summary>
+    /// Subscribes on every enable, since OnDisable unsubscribes and Start runs only once.
+    /// </summary>
+    void OnEnable()
+    {
         Game.OnToggleMenu += OnToggleMenu;
     }
 

@@ -331,9 +331,10 @@ public class Dialog : MonoBehaviour
                 StartCoroutine(FadeRoutine(false, true));
                 break;
 
-            // The debug dialog stays open so the action can be repeated.
+            // The debug dialog stays open so the action can be repeated, and so does dialog mode.
             case TYPE.DEBUG:
                 Settings.DebugUnlockNextAreaOnPath();
+                Game.instance.ShowDialog(true);
                 break;
 
             default:

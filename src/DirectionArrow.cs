@@ -94,8 +94,8 @@ public class DirectionArrow : MonoBehaviour {
         yield return new WaitForSeconds(UnityEngine.Random.value * interval);
         while(true) {
             distanceToTarget = Vector3.Distance(camera.transform.position, currentTarget.position);
-            // Under 10 m the marker counts as close, and Directions and UpdateAdditionalUI then
-            // skip its text and line.
+            // Under 10 m the marker counts as close: UpdateUI hides its text and line, and
+            // Directions and UpdateAdditionalUI skip them.
             close = distanceToTarget < 10;
             distanceText.text = Mathf.Round(distanceToTarget) + "m";
 
@@ -197,6 +197,10 @@ public class DirectionArrow : MonoBehaviour {
                 intendedDistancePosition.y += menuParentRectTransform.anchoredPosition.y - Menu.SLIDED_DOWN_POSITON;
                 intendedDistancePosition.y = Mathf.Max(intendedDistancePosition.y, rectTransform.anchoredPosition.y + 30);
                 distanceText.rectTransform.anchoredPosition = intendedDistancePosition;
+            } else {
+                // Close: the text and the line are hidden off screen, as a hidden marker is.
+                distanceText.rectTransform.anchoredPosition = new Vector3(MAX_DISTANCE, MAX_DISTANCE, 0);
+                lineImage.rectTransform.anchoredPosition = distanceText.rectTransform.anchoredPosition;
             }
         }
     }

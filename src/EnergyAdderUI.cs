@@ -94,9 +94,9 @@ public class EnergyAdderUI : MonoBehaviour
 			
 			float f = Mathf.Clamp(2f - board.GetDistanceToGround(), 0, 2f) / 2f;
 			
-			// The time-window factor f is computed but not used; the extra equals the saved
-			// distance, so a touch doubles the payout.
-			float extra = savedNotGroundedDistance;
+			// The extra is the saved distance scaled by f: a touch 2 or more above the ground adds
+			// nothing, one right at landing doubles the payout.
+			float extra = savedNotGroundedDistance * f;
 			
 			SendOff(extra);
 		}

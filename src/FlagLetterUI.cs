@@ -67,25 +67,25 @@ public class FlagLetterUI : MonoBehaviour
 				}
 			}
 
-			// Only one index is stored, so a second arrival during the highlight retargets the
-			// running routine.
-			StartCoroutine(HighlightRoutine());
+			// Each routine keeps its own index, so a second arrival during the highlight runs
+			// beside the first.
+			StartCoroutine(HighlightRoutine(flagToHighlightIndex));
 		}
 	}
 
 	int flagToHighlightIndex = -1;
 
-	IEnumerator HighlightRoutine()
+	IEnumerator HighlightRoutine(int index)
 	{
 		float t = 0;
 
 		// Shows the dot for half a second, then reveals the letter, so the change is seen.
-		flagLetterTexts[flagToHighlightIndex].text = "·";
+		flagLetterTexts[index].text = "·";
 		yield return new WaitForSeconds(0.5f);
 
-		Vector3 defaultScale = flagLetterTexts[flagToHighlightIndex].transform.localScale;
+		Vector3 defaultScale = flagLetterTexts[index].transform.localScale;
 
-		flagLetterTexts[flagToHighlightIndex].text = World.instance.allFlags[flagToHighlightIndex].flagLetter;
+		flagLetterTexts[index].text = World.instance.allFlags[index].flagLetter;
 
 		while (t < 1f)
 		{
@@ -93,14 +93,14 @@ public class FlagLetterUI : MonoBehaviour
 
 			// The phase offset puts sin at its minimum at t = 0 and t = 1, so the scale goes 1x to
 			// 2x and back to 1x.
-			Vector3 scale = defaultScale * (1 + (Mathf.Sin((t + Mathf.PI * 3f / 4f)*Mathf.PI * 2) * 0.5f + 0.5f));
+			Vector3 scale = defaultScale * (1 + (Mathf.Sin((t + 3f / 4f)*Mathf.PI * 2) * 0.5f + 0.5f));
 
-			flagLetterTexts[flagToHighlightIndex].transform.localScale = scale;
+			flagLetterTexts[index].transform.localScale = scale;
 
 			yield return 0;
 		}
 
-		flagLetterTexts[flagToHighlightIndex].transform.localScale = defaultScale;
+		flagLetterTexts[index].transform.localScale = defaultScale;
 		flagToHighlightIndex = -1;
 	}
 

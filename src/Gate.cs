@@ -117,6 +117,8 @@ public class Gate : MonoBehaviour
     {
         // Each pass resets the cancel flag and listens for a rebound that could undo it.
         cancelPass = false;
+        // Removed first, so a gate passed again without a rebound still listens only once.
+        Board.OnRebound -= OnRebound;
         Board.OnRebound += OnRebound;
         subscribedToReboundEvent = true;
         StartCoroutine(DisableDelayed());

@@ -101,6 +101,10 @@ public class LineGenerator : Generator
             	if (newPos.x < spatialHash.offset.x + safeBorders || newPos.y < spatialHash.offset.y + safeBorders || newPos.x > spatialHash.offset.x + spatialHash.size - safeBorders || newPos.y > spatialHash.offset.y + spatialHash.size - safeBorders)
 					continue;
 				
+            	// As in GridGenerator, a connected map keeps a dot only where its value beats a
+            	// random draw.
+            	if (probMatrix != null && probMatrix[newPos] < rnd.Random() + 0.0001f)
+            		continue;
             	
             	spatialHash.Add(newPos, 
             	                height: 0,  

@@ -17,8 +17,9 @@ public class Loader : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // The overlay starts fully transparent so the logo shows before the first fade step runs.
-        overlayImage.color = new Color(overlayImage.color.r, overlayImage.color.g, overlayImage.color.b, 0);
+        // The overlay starts fully opaque, where the first fade step takes it from, so the logo
+        // fades in without a flash.
+        overlayImage.color = new Color(overlayImage.color.r, overlayImage.color.g, overlayImage.color.b, 1);
         StartCoroutine(Animate());
     }
     IEnumerator Animate()

@@ -406,6 +406,7 @@ public class Menu : MonoBehaviour
 		}
 		else if (!lockToMenu)
 		{	
+			menuCloseButton.gameObject.SetActive(true);
 			resetButton.gameObject.SetActive(true);
 		}
 	}

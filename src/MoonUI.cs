@@ -282,9 +282,7 @@ public class MoonUI : MonoBehaviour {
             transform.position = GetDefaultPosition();
             unroundedRotation = transform.rotation;
 
-            // This holds the raw count, not the 0 to 1 fraction SetToSavedMoonArea stores, so
-            // GetMoonArea returns a different unit after ShowMoon.
-            areaAmount = Settings.GetAreasCompletedOnPath();
+            areaAmount = GetSavedMoonArea();
             
             foreach(Renderer r in GetComponentsInChildren<Renderer>(true)) {
                 r.enabled = true;

@@ -19,6 +19,8 @@ public class Rock : MonoBehaviour
 
     int materialPropertyBlockIndex;
 
+    CoroutineHandle checkPositionRoutine;
+
     float checkInterval = 2f;
     /// <summary>
     /// A far-off start value makes the first check always apply a shade.
@@ -46,7 +48,7 @@ public class Rock : MonoBehaviour
                 mpb[i].SetColor("_Color", new Color(s, s, s, 1f));
             }
         }
-        Timing.RunCoroutine(CheckPosition());
+        checkPositionRoutine = Timing.RunCoroutine(CheckPosition());
     }
 
     void SceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
@@ -92,8 +94,8 @@ public class Rock : MonoBehaviour
 
     void OnDestroy()
     {
-        // Kills MEC coroutines globally, not only this rock's.
-        Timing.KillCoroutines();
+        // Kills only this rock's check; other rocks and gates keep theirs.
+        Timing.KillCoroutines(checkPositionRoutine);
         SceneManager.sceneLoaded -= SceneLoaded;
     }
 }

@@ -194,8 +194,9 @@ public static class Settings
     }
 
     /// <summary>
-    /// Returns the seed after the first match; the caller must pass a seed that is on the path and
-    /// not the last one, or the index runs past the array.
+    /// Returns the first seed after the match that is not the same seed again (the path lists
+    /// 185355 twice); the caller must pass a seed that is on the path and not the last one, or the
+    /// index runs past the array.
     /// </summary>
     public static int GetNextSeedOnPath(int seed)
     {
@@ -205,7 +206,7 @@ public static class Settings
             if (PATH_LEVEL_SEEDS[i] == seed) break;
         }
 
-        i++;
+        while (PATH_LEVEL_SEEDS[i] == seed) i++;
         return PATH_LEVEL_SEEDS[i];
     }
 

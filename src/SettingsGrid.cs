@@ -42,4 +42,9 @@ public class SettingsGrid : MonoBehaviour
     {
 		
 	}
+
+    void OnDestroy()
+    {
+        CameraBase.OnAspectChange -= OnAspectChange;
+    }
 }

@@ -53,7 +53,7 @@ public class SkyHandler : MonoBehaviour
         Vector3 e = transform.eulerAngles;
         // The inverse of the sky rotation, turned 90 degrees on y, keeps the Earth's lighting in
         // line with the rotating sky.
-        q =Quaternion.Euler(-e.x, -transform.eulerAngles.y, -transform.eulerAngles.z) * Quaternion.Euler(0f, 90f, 0f);
+        q =Quaternion.Inverse(transform.rotation) * Quaternion.Euler(0f, 90f, 0f);
         Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, q, new Vector3(1f, 1f, 1f));
         earthMaterial.SetMatrix("_LightRotation", m);
     }

@@ -160,6 +160,8 @@ public class Sound : MonoBehaviour
 
     public void StopMusic()
     {
+        // No track is chosen any more, so asking for the last one again plays it.
+        activeMusicId = -1;
         if (musicFadeRoutine != null) StopCoroutine(musicFadeRoutine);
         musicFadeRoutine = FadeOutMusicRoutine();
         StartCoroutine(musicFadeRoutine);

@@ -221,10 +221,10 @@ public class SoundManager : Sound
             if (Energy.instance.energyIsDepleting && tickSource.isPlaying == false)
             {
                 FadeTick(true);
-                StartCoroutine(tickFadeRoutine);
             }
-            else if (!Energy.instance.energyIsDepleting && tickSource.isPlaying == true)
+            else if (!Energy.instance.energyIsDepleting && tickSource.isPlaying == true && !tickFadingOut)
             {
+                // Started once; the fade pauses the tick when it ends.
                 FadeTick(false);
             }
             float err = Mathf.Abs(Energy.instance.energy - 10 + tickSource.time);
@@ -242,9 +242,11 @@ public class SoundManager : Sound
     }
 
     IEnumerator tickFadeRoutine;
+    bool tickFadingOut;
 
     void FadeTick(bool b)
     {
+        tickFadingOut = !b;
         if (tickFadeRoutine != null) StopCoroutine(tickFadeRoutine);
         tickFadeRoutine = TickFadeRoutine(b);
         StartCoroutine(tickFadeRoutine);

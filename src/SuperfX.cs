@@ -67,7 +67,7 @@ public class SuperFX : MonoBehaviour
 
     void UpdateParams()
     {
-        superFXMat.SetVector("_Sharpen", new Vector4(3f, 0.035f, .45f, 0.070f));
+        superFXMat.SetVector("_Sharpen", new Vector4(_sharpen, 0.035f, .45f, 0.070f));
         superFXMat.SetVector("_ColorBoost", new Vector4(_brightness, 1.25f, .31f, 0));
     }
 }

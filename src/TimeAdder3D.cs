@@ -33,15 +33,15 @@ public class TimeAdder3D : MonoBehaviour
 
     /// <summary>
     /// The label appears 15 units ahead of and 1 unit right of the board, lifted 2 units above the
-    /// ground, and drifts right while turning to face the camera.
+    /// ground, and drifts right for a second while turning to face the camera.
     /// </summary>
     IEnumerator Animate(){
         Vector3 pos = board.transform.position + board.transform.forward * 15 + board.transform.right * 1;
         transform.position = World.instance.GetGroundAt(pos) + Vector3.up * 2;
 
         float t = 0;
-        // t is never advanced, so the loop runs until Show restarts it or the object is disabled.
         while(t < 1){
+            t += Time.deltaTime;
             transform.position += transform.right * Time.deltaTime * 1f;
 
             Vector3 lookDirection = cameraTransform.position - transform.position;

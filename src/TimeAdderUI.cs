@@ -39,6 +39,7 @@ public class TimeAdderUI : MonoBehaviour
     }
 
     public void ShowAddTime(){
+        StopAllCoroutines();
         StartCoroutine(Animate());
     }
 
@@ -73,9 +74,10 @@ public class TimeAdderUI : MonoBehaviour
         int whole = Mathf.FloorToInt(t);
         int decimals = Mathf.RoundToInt(Mathf.Repeat(t, 1) * 100f);
         // A fraction such as 0.996 rounds to 100, which would print three digits, so it wraps to 0
-        // instead.
+        // and carries into the whole part.
         if(decimals == 100){
             decimals = 0;
+            whole++;
         }
         text.text = "+" + whole.ToString("D2") + "." + decimals.ToString("D2");
     }

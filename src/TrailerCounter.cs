@@ -32,10 +32,11 @@ public class TrailerCounter : MonoBehaviour
         int full = Mathf.FloorToInt(e);
         int p = Mathf.RoundToInt(Mathf.Repeat(e, 1f) * 100f);
         // Rounding a fraction of 0.995 or more gives 100, which would print three digits; it is
-        // shown as 00 instead.
+        // shown as 00 and carried into the whole part instead.
         if (p == 100)
         {
             p = 0;
+            full++;
         }
         energyText.text = full.ToString("D2") + "." + p.ToString("D2");
 

@@ -17,8 +17,14 @@ public class UIToggle : MonoBehaviour {
 
 	public bool isOn;
 
+	/// <summary>
+	/// The knob's distance from the centre at rest, taken before any animation moves it.
+	/// </summary>
+	float knobX;
+
 	// Use this for initialization
 	void Start () {
+		knobX = Mathf.Abs(toggleImage.rectTransform.anchoredPosition.x);
 
 		if(disabled){
 			Disable();
@@ -75,8 +81,7 @@ public class UIToggle : MonoBehaviour {
 	/// ones named "hitbox" between the highlight colour and white.
 	/// </summary>
 	IEnumerator UpdateGraphics(bool animate){
-		Vector2 currentPosition = toggleImage.rectTransform.anchoredPosition;
-		float xPosition = Mathf.Abs(currentPosition.x);
+		float xPosition = knobX;
 		if (!isOn){
 			xPosition = -xPosition;
 		}

@@ -62,7 +62,9 @@ public class UIVideo : MonoBehaviour
         videoPlayer.waitForFirstFrame = true;
         videoPlayer.Play();
 
-        // A new render texture matching the clip's pixel size is made on every load.
+        // A new render texture matching the clip's pixel size is made on every load; the one
+        // before it is released.
+        if (videoRenderTexture != null) Destroy(videoRenderTexture);
         videoRenderTexture = new RenderTexture((int)videoPlayer.clip.width, (int)videoPlayer.clip.height, 0);
         videoPlayer.targetTexture = videoRenderTexture;
 

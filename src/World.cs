@@ -93,6 +93,8 @@ public class World : MonoBehaviour
 
 	private void OnToggleSettings(bool settingsOn)
 	{
+		// A re-enable still waiting from the last close must not show the terrain behind settings.
+		StopAllCoroutines();
 		StartCoroutine(ToggleTerrainForSettingsScreen(settingsOn));
 	}
 

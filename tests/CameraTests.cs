@@ -41,7 +41,8 @@ public class CameraTests
             Assert.InRange(behind, 2f, 5f);
             Assert.Equal(60f + GameRun.Find<Steering>().speedBoostMagnitude * 3f, camera.fieldOfView, 1);
 
-            // In the air the board fades and its shadow narrows.
+            // In the air the board fades and its shadow narrows as it pitches: level, the shadow
+            // keeps its width.
             Projector shadow = GameRun.Find<BlobShadow>().GetComponent<Projector>();
             float aspect = shadow.aspectRatio;
             run.Up(640, 200);
@@ -50,6 +51,7 @@ public class CameraTests
             Assert.False(board.grounded);
             Assert.True(board.GetComponentInChildren<Renderer>().materials[0].GetFloat("_Fade") < 1f);
             Assert.True(shadow.aspectRatio < aspect);
+            Assert.True(shadow.aspectRatio > aspect * 0.5f, "a near level board lost its shadow");
 
             // Cinematic modes: number keys; the UI hides while one is on.
             Canvas canvas = GameRun.Find<Menu>().GetComponent<Canvas>();
@@ -75,10 +77,18 @@ public class CameraTests
         {
             GameRun.SaveArea(345355);
             run.Restart();
-            Engine.SetScreen(1024, 768);
             Assert.True(run.Until(() => GameRun.Find<LoadingCamera>() != null, 8f));
-            run.Wait(0.05f);
-            Assert.Equal(new Rect(0f, 0.125f, 1f, 0.75f), GameRun.Find<LoadingCamera>().GetComponent<Camera>().rect);
+            // 4:3 is letterboxed, wider than 16:9 pillarboxed and taller than 9:16 letterboxed.
+            Camera loading = GameRun.Find<LoadingCamera>().GetComponent<Camera>();
+            Engine.SetScreen(2560, 1080);
+            Engine.Step();
+            Assert.Equal(new[] { 0.125f, 0f, 0.75f, 1f }, new[] { loading.rect.x, loading.rect.y, loading.rect.width, loading.rect.height }.Select(v => (float)System.Math.Round(v, 4)));
+            Engine.SetScreen(1080, 2400);
+            Engine.Step();
+            Assert.Equal(new[] { 0f, 0.1f, 1f, 0.8f }, new[] { loading.rect.x, loading.rect.y, loading.rect.width, loading.rect.height }.Select(v => (float)System.Math.Round(v, 4)));
+            Engine.SetScreen(1024, 768);
+            Engine.Step();
+            Assert.Equal(new Rect(0f, 0.125f, 1f, 0.75f), loading.rect);
 
             Assert.True(run.Until(() => Game.instance != null, 5f));
             run.Wait(0.1f);

@@ -27,6 +27,7 @@ public class EnergyTests
             float before = energy.energy;
             run.Wait(1f);
             Assert.InRange(before - energy.energy, 0.8f, 1.01f);
+            Assert.True(GameRun.Find<TimeAdder3D>().transform.position.y > 9000f, "the 3D label never went away");
             Assert.True(energy.energyIsDepleting);
             Assert.Equal(energy.energy.ToString("00.00", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 4), energy.energyText.text.Substring(0, 4));
 
@@ -39,12 +40,16 @@ public class EnergyTests
             run.Wait(0.1f);
             Assert.True(energy.energy > before + 0.5f, "the landing paid nothing");
 
-            // A touch in the air slams the board down and sends the payout off: still one payout.
+            // A touch in the air slams the board down and sends the payout off: still one payout,
+            // and high above the ground it adds nothing to the distance.
             run.Wait(1.5f);
             run.Up(640, 200);
             board.ySpeed = 9f;
-            Assert.True(run.Until(() => board.notGroundedDistance > 12f, 2f));
+            Assert.True(run.Until(() => board.notGroundedDistance > 12f && board.GetDistanceToGround() > 2.5f, 2f));
+            float air = board.notGroundedDistance;
+            before = energy.energy;
             run.Down(640, 200);
+            Assert.InRange(energy.energy - before, air / 24f - 0.1f, air / 24f + 0.1f);
             int payouts = 0;
             run.Until(() => { payouts = Mathf.Max(payouts, Object.FindObjectsOfType<EnergyAdderUI>().Length); return board.grounded; }, 2f);
             run.Wait(0.2f);
@@ -58,6 +63,7 @@ public class EnergyTests
             Assert.True(run.Until(() => distance.distanceNumberText.text.EndsWith("m") && distance.distanceNumberText.color.a > 0.5f, 3f), "no distance shown");
             Assert.Equal("NEW RECORD", distance.distanceRecordText.text);
             Assert.True(run.Until(() => GameRun.State != Game.State.GAME_OVER, 4f));
+            Assert.False(distance.distanceRecordText.enabled || distance.dividerImage.enabled, "the record stays over the new game");
             Assert.Equal(40f, energy.energy);
             Assert.True(Vector3.Distance(GameRun.Find<Steering>().transform.position, World.instance.lastFlag.transform.position) < 1f);
             Assert.Empty(Engine.Errors);

@@ -75,6 +75,8 @@ public class GeneratorTests
         SpatialObject[] dots = Run(lines).AllObjs().ToArray();
         Assert.NotEmpty(dots);
         Assert.All(dots, d => Assert.True(d.pos.x >= 5 && d.pos.x <= 123 && d.pos.y >= 5 && d.pos.y <= 123));
+        LineGenerator nowhere = new LineGenerator { number = 6, density = 0.5f, safeBorders = 5 };
+        Assert.Equal(0, Run(nowhere, nowhere.probability, Flat(0f)).Count);
 
         SpatialHash source = new SpatialHash(Vector2.zero, 128, 16);
         source.Add(new Vector2(2, 64), 0, 0, 1, 10);

@@ -38,6 +38,14 @@ public class MarkerTests
             RectTransform[] labels = arrows.Where(a => !a.isArrow && !a.close).Select(a => a.distanceText.rectTransform).ToArray();
             Assert.Equal(2, labels.Length);
             Assert.Equal(20f, Mathf.Abs(labels[0].anchoredPosition.y - labels[1].anchoredPosition.y), 1);
+
+            // Riding past a flag on screen: within 10 m its label goes away.
+            DirectionArrow passed = arrows[System.Array.IndexOf(GameObject.FindGameObjectsWithTag("Flag"), start.gameObject)];
+            run.PlaceBefore(start.transform.position, 25f);
+            run.Ride();
+            Assert.True(run.Until(() => passed.close && !passed.isArrow, 3f), "the flag was never close on screen");
+            run.Wait(0.1f);
+            Assert.False(run.ScreenShows("Distance: " + passed.distanceText.text), "a close flag keeps its label");
             Assert.Empty(Engine.Errors);
         }
     }

@@ -27,6 +27,13 @@ public class ObstacleTests
             run.Wait(2.5f);
             Rock shaded = terrain.GetComponentsInChildren<Rock>().First();
             Assert.EndsWith("   10", shaded.name);
+
+            // A rock that goes takes only its own check with it: the others still follow the ground.
+            Object.Destroy(terrain.GetComponentsInChildren<Rock>()[1].gameObject);
+            shaded.name = "moved";
+            shaded.transform.position += Vector3.right * 2f;
+            run.Wait(2.1f);
+            Assert.EndsWith("   10", shaded.name);
             Gate[] gates = terrain.GetComponentsInChildren<Gate>();
             Assert.Contains(gates, g => g.GetComponent<AudioSource>().isPlaying);
 

@@ -25,6 +25,7 @@ public class ProgressRulesTests
             Assert.False(Settings.GetAreaCompleted(0));
 
             Assert.Equal(345355, Settings.GetNextSeedOnPath(355005));
+            Assert.Equal(180000, Settings.GetNextSeedOnPath(185355));
             Assert.Equal(-1, Settings.AreaOnPathIndex(123456));
             Assert.True(Settings.UpdateRecordDistance(50f));
             Assert.False(Settings.UpdateRecordDistance(50f));

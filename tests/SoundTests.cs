@@ -31,6 +31,13 @@ public class SoundTests
             run.Wait(1f);
             Assert.True(sources[1].volume > volume, "the music does not fade in");
 
+            // Stopped, the same track plays again when asked for.
+            sound.StopMusic();
+            sound.PlayMusic(Moon.GetCurrentArea());
+            volume = sources[1].volume;
+            run.Wait(1f);
+            Assert.True(sources[1].isPlaying && sources[1].volume > volume, "the stopped track does not play again");
+
             // The ride's noise follows the speed, the hum sounds in the air, and low energy ticks
             // in time with what is left.
             Assert.True(run.Until(() => GameRun.State == Game.State.AT_FLAG, 5f));

@@ -26,6 +26,7 @@ public class TutorialTests
             Assert.Equal("tutorial-steer", player.clip.name);
             Assert.Equal(360, video.GetComponent<RawImage>().texture.height);
             Assert.Equal(56f, video.GetComponent<LayoutElement>().preferredHeight);
+            Texture steerTexture = video.GetComponent<RawImage>().texture;
             run.Click("Dialog Button 1");
             Assert.Equal(Game.State.PLAYING, GameRun.State);
             Assert.True(run.Until(() => drag.simpleText.enabled && drag.simpleText.color.a > 0.5f, 3f), "no drag hint after the unpause");
@@ -40,12 +41,20 @@ public class TutorialTests
             Assert.NotEqual(0f, touch.dragCircle.rectTransform.anchoredPosition.x);
             Assert.Equal(touch.dragCircle.transform.position, touch.dragCircleDotted.transform.position);
 
+            // Low on energy: the tick fades out and pauses behind a hint and comes back after it.
+            AudioSource tick = GameRun.Find<SoundManager>().tickSource;
+            Energy.instance.energy = 9f;
             Assert.True(Showing(run, 14), "no jump hint at the trigger");
             Assert.Equal(new[] { "ArriveOnTutorialTrigger1" }, AnalyticsManager.instance.events);
+            Assert.True(run.Until(() => steerTexture == null, 1f), "the last video's render texture was kept");
+            run.Wait(0.4f);
+            Assert.False(tick.isPlaying, "the tick goes on behind the hint");
             run.Click("Dialog Button 1");
             Assert.True(Showing(run, 15));
             run.Click("Dialog Button 1");
             Assert.Equal(Game.State.PLAYING, GameRun.State);
+            Assert.True(run.Until(() => tick.isPlaying && tick.volume > 0.45f, 1f), "the tick did not come back");
+            Energy.instance.energy = 40f;
             Assert.True(run.Until(() => AnalyticsManager.instance.events.Count == 2, 10f), "the second trigger was not recorded");
             Assert.Equal("ArriveOnTutorialTrigger2", AnalyticsManager.instance.events[1]);
             Assert.Empty(Engine.Errors);

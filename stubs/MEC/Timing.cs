@@ -31,11 +31,16 @@ namespace MEC
 
 		public static float WaitForSeconds(float seconds) { return Time.time + seconds; }
 
-		public static void KillCoroutines()
+		/// <summary>Stops the routine the handle names; the others go on.</summary>
+		public static void KillCoroutines(CoroutineHandle handle)
 		{
 			if (runner == null) return;
-			foreach (Routine r in runner.routines) r.killed = true;
-			runner.routines.Clear();
+			foreach (Routine r in runner.routines.ToArray())
+			{
+				if (r.id != handle.id) continue;
+				r.killed = true;
+				runner.routines.Remove(r);
+			}
 		}
 
 		class Routine
