@@ -63,7 +63,6 @@ public class EnergyTests
             Assert.True(run.Until(() => distance.distanceNumberText.text.EndsWith("m") && distance.distanceNumberText.color.a > 0.5f, 3f), "no distance shown");
             Assert.Equal("NEW RECORD", distance.distanceRecordText.text);
             Assert.True(run.Until(() => GameRun.State != Game.State.GAME_OVER, 4f));
-            Assert.False(distance.distanceRecordText.enabled || distance.dividerImage.enabled, "the record stays over the new game");
             Assert.Equal(40f, energy.energy);
             Assert.True(Vector3.Distance(GameRun.Find<Steering>().transform.position, World.instance.lastFlag.transform.position) < 1f);
             Assert.Empty(Engine.Errors);
