@@ -36,11 +36,7 @@ public class DistanceText : MonoBehaviour {
     private void OnReset(bool forcePosition) {
         // The new game starts without the last one's readout, even while it is still animating.
         StopAllCoroutines();
-        distanceText.enabled = false;
-        distanceNumberText.enabled = false;
-        distanceRecordText.enabled = false;
-        distanceRecordNumberText.enabled = false;
-        dividerImage.enabled = false;
+        SetAlpha(0f);
     }
 
     private void OnGameOver() {

@@ -50,7 +50,6 @@ public class SkyHandler : MonoBehaviour
         earthRotation = Quaternion.AngleAxis(Time.deltaTime * earthRotSpeed, earthTransform.forward) * earthRotation;
         earthTransform.rotation = earthRotation;
         Quaternion q;
-        Vector3 e = transform.eulerAngles;
         // The inverse of the sky rotation, turned 90 degrees on y, keeps the Earth's lighting in
         // line with the rotating sky.
         q =Quaternion.Inverse(transform.rotation) * Quaternion.Euler(0f, 90f, 0f);
