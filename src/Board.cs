@@ -351,22 +351,22 @@ public class Board : MonoBehaviour
         {
             return;
         }
-        if (other.gameObject.layer == 20)
+        if (other.gameObject.layer == World.GATE_LAYER)
         {
             Gate gate = other.gameObject.GetComponentInParent<Gate>();
             gate.Pass();
             OnPassGate(false);
             return;
         }
-        else if (other.gameObject.layer == 11)
+        else if (other.gameObject.layer == World.FLAG_LAYER)
         {
             Flag flag = other.GetComponent<Flag>();
             Game.instance.ArriveAtFlag(flag);
             return;
         }
-        else if (other.gameObject.layer == 19 || other.gameObject.layer == 12)
+        else if (other.gameObject.layer == World.OBSTACLE_LAYER || other.gameObject.layer == World.ROCK_LAYER)
         {
-            // Hitting an obstacle on layer 19 or 12 also knocks 2 off the vertical speed.
+            // Hitting an obstacle or a rock also knocks 2 off the vertical speed.
             ySpeed -= 2f;
             Vector3 reboundVector = (transform.position - other.GetComponent<Collider>().bounds.center).normalized;
             OnRebound(reboundVector);
@@ -384,8 +384,8 @@ public class Board : MonoBehaviour
         {
             return;
         }
-        // Leaving a flag trigger on layer 11 is reported as passing a home gate.
-        if (other.gameObject.layer == 11)
+        // Leaving a flag trigger is reported as passing a home gate.
+        if (other.gameObject.layer == World.FLAG_LAYER)
         {
             OnPassGate(true);
         }

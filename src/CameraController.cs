@@ -52,12 +52,12 @@ public class CameraController : CameraBase {
         base.Start();
 
         // Unity expects one entry per layer (32). A zero entry uses the far clip plane, so only
-        // layers 10, 11, 12 and 20 get shorter cull distances.
+        // layer 10 and the flag, rock and gate layers get shorter cull distances.
         float[] layerGroupDistances = new float[32];
         layerGroupDistances[10] = 250;
-        layerGroupDistances[11] = 400;
-        layerGroupDistances[12] = 200;
-        layerGroupDistances[20] = 300;
+        layerGroupDistances[World.FLAG_LAYER] = 400;
+        layerGroupDistances[World.ROCK_LAYER] = 200;
+        layerGroupDistances[World.GATE_LAYER] = 300;
         camera.layerCullDistances = layerGroupDistances;
         controls = Object.FindObjectOfType<Controls>();
         energy = Object.FindObjectOfType<Energy>();

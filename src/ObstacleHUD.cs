@@ -78,7 +78,7 @@ public class ObstacleHUD : MonoBehaviour {
                     continue;
                 }
 
-                if (closeRocks[i].gameObject.layer ==  20) {
+                if (closeRocks[i].gameObject.layer == World.GATE_LAYER) {
                     obstacleCrosses[crossCount].sprite = blueCross;
                     raiseUpVector = Vector3.up * 2f;
                 } else {
