@@ -269,7 +269,7 @@ public class Dialog : MonoBehaviour
     public void HitButton1()
     {
         Debug.Log("Select button 1");
-        Sound.instance.PlaySFXId(2, 0.3f);
+        Sound.instance.PlaySFXId(SFX.CLICK, 0.3f);
         // Leaves dialog mode first; cases that go on to another dialog switch it back on through
         // ShowDialog.
         Game.instance.ShowDialog(false);
@@ -347,7 +347,7 @@ public class Dialog : MonoBehaviour
     public void HitButton2()
     {
         Debug.Log("Select button 2");
-        Sound.instance.PlaySFXId(2, 0.3f);
+        Sound.instance.PlaySFXId(SFX.CLICK, 0.3f);
 
         switch(currentDialogType)
         {
@@ -381,7 +381,7 @@ public class Dialog : MonoBehaviour
     public void HitButton3()
     {
         Debug.Log("Select button 3. " + currentDialogType);
-        Sound.instance.PlaySFXId(2, 0.3f);
+        Sound.instance.PlaySFXId(SFX.CLICK, 0.3f);
 
         // Button 3 always closes the dialog, whatever its type.
         StartCoroutine(FadeRoutine(false));

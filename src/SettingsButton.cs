@@ -34,7 +34,7 @@ public class SettingsButton : MonoBehaviour {
             return;
         }
 
-        Sound.instance.PlaySFXId(2, 0.3f);
+        Sound.instance.PlaySFXId(SFX.CLICK, 0.3f);
         switch(buttonType) {
             case ButtonType.RESET:
                 Dialog.instance.ShowDialog(Dialog.TYPE.ERASE);

@@ -69,7 +69,7 @@ public class UIToggle : MonoBehaviour {
 			} else if (toggleType == ToggleType.INVERT) {
 				Settings.SetInvertControlsOn(isOn);
 			}
-			Sound.instance.PlaySFXId(2, 0.3f);
+			Sound.instance.PlaySFXId(SFX.CLICK, 0.3f);
 			StopAllCoroutines();
 			StartCoroutine(UpdateGraphics(true));
             ToggleHandler();
