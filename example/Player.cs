@@ -12,7 +12,7 @@ using UnityEngine.Video;
 public static partial class Player
 {
     public const int LOGO_SCENE = 0;
-    public const int FIRST_TERRAIN_TYPE = -1;
+    public const int FIRST_TERRAIN_TYPE = Settings.FIXED_LEVEL;
     public const int LAST_TERRAIN_TYPE = 11;
 
     /// <summary>

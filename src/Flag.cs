@@ -223,7 +223,7 @@ public class FlagGenerator : Generator
         int seed = TerrainLoader.seed;
         // The tutorial, final and certain path levels use fixed layouts given as fractions of the
         // chunk size; all other seeds are scattered randomly.
-        if (seed == 0){
+        if (seed == Settings.FIRST_LEVEL_SEED){
             Debug.Log("Creating tutorial level FLAGS.");
             localFlagPositions = new Vector2[2];
             localFlagPositions[0] = new Vector2(0f, -spatialHash.size * 0.25f) + middle;

@@ -143,13 +143,13 @@ public class TerrainLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Any generation failure switches the saved area with Settings.LoadNewArea(0), then quits.
+	/// Any generation failure switches the saved area to the first level's, then quits.
 	/// </summary>
 	void OnGenerateFailed(Terrain terrain)
 	{
 		Debug.LogError("ERROR GENERATING TERRAIN. QUITTING APP.");
 
-		Settings.LoadNewArea(0);
+		Settings.LoadNewArea(Settings.FIRST_LEVEL_SEED);
 
 		Application.Quit();
 	}

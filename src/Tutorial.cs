@@ -17,8 +17,9 @@ public class Tutorial : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // Seed 0 is the tutorial area, and the last entry of PATH_LEVEL_SEEDS is the final level.
-        firstLevel = Settings.GetLastLoadedAreaSeed() == 0;
+        // The first level's seed is the tutorial area, and the last entry of PATH_LEVEL_SEEDS is the
+        // final level.
+        firstLevel = Settings.GetLastLoadedAreaSeed() == Settings.FIRST_LEVEL_SEED;
         lastLevel = Settings.GetLastLoadedAreaSeed() == Settings.PATH_LEVEL_SEEDS[Settings.PATH_LEVEL_SEEDS.Length - 1];
 
         Game.OnCameraPan += OnCameraPan;

@@ -18,7 +18,7 @@ public class CompletionTests
             Assert.True(run.Until(() => GameRun.State == Game.State.DIALOG, 2f), "no steering hint on the first area");
             run.Click("Dialog Button 1");
             Assert.True(run.Until(() => GameRun.State == Game.State.CAMERA_PAN, 3f));
-            Assert.True(Settings.GetAreaCompleted(0));
+            Assert.True(Settings.GetAreaCompleted(Settings.FIRST_LEVEL_SEED));
             Assert.Equal(1, Settings.GetAreasCompletedOnPath());
             Assert.True(last.visited);
 

@@ -37,7 +37,7 @@ public class GeneratorTests
         using (GameRun run = new GameRun())
         {
             MapMagic.MapMagic mapMagic = new GameObject("MapMagic").AddComponent<MapMagic.MapMagic>();
-            TerrainLoader.seed = 0;
+            TerrainLoader.seed = Settings.FIRST_LEVEL_SEED;
             FlagGenerator.FlagsForThiAreaGenerated = false;
             SpatialHash tutorial = Run(new FlagGenerator());
             Assert.Equal(new[] { new Vector2(65, 33), new Vector2(65, 97) }, tutorial.AllObjs().Select(o => o.pos));

@@ -22,7 +22,7 @@ public class ProgressRulesTests
             Assert.Equal(1, Settings.GetAreasCompletedOnPath());
             Assert.Equal(new[] { 355005, 123456 }, Settings.GetCompletedAreaSeeds());
             Assert.True(Settings.GetAreaCompleted(123456));
-            Assert.False(Settings.GetAreaCompleted(0));
+            Assert.False(Settings.GetAreaCompleted(Settings.FIRST_LEVEL_SEED));
 
             Assert.Equal(345355, Settings.GetNextSeedOnPath(355005));
             Assert.Equal(180000, Settings.GetNextSeedOnPath(185355));
@@ -60,7 +60,7 @@ public class ProgressRulesTests
         Assert.Equal(new[] { 345, 355 }, Moon.SeedToCoordinate(345355));
         Assert.Equal(new[] { 0, 0 }, Moon.SeedToCoordinate(0));
         Assert.Equal(185355, Moon.CoordinatesToSeed(185, 355));
-        Assert.Equal(Settings.FIXED_LEVEL, Moon.SeedToArea(0));
+        Assert.Equal(Settings.FIXED_LEVEL, Moon.SeedToArea(Settings.FIRST_LEVEL_SEED));
         foreach (int seed in Settings.PATH_LEVEL_SEEDS.Skip(1)) Assert.InRange(Moon.SeedToArea(seed), 0, 2);
         int[] types = Enumerable.Range(0, 72).Select(z => Moon.CoordinatesToArea(100, z * 5)).ToArray();
         Assert.All(types, t => Assert.InRange(t, 0, 11));
