@@ -76,7 +76,7 @@ public static partial class Player
 
         // The riding HUD, hidden during pans; the flag letters (revealed during the arrival pan)
         // and the hints that fade in and out sit beside it.
-        RectTransform baseUI = Ui("Base UI", root, 0, 0, 800, 690);
+        RectTransform baseUI = Ui("Base UI", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT);
         menu.baseUIObject = baseUI.gameObject;
         FlagLetterUI letters = Ui("Flag Letters", root, 0, 300).gameObject.AddComponent<FlagLetterUI>();
         letters.flagLetterPrefab = Prefabs.flagLetter;
@@ -110,7 +110,7 @@ public static partial class Player
         Ui("Angle Indicator", baseUI, 360, 0, 4, 40).gameObject.AddComponent<AngleIndicator>();
 
         // The energy timer and the GO/STOP button, which follow the panels down but not up.
-        RectTransform timer = Ui("Timer", root, 0, 0, 800, 690);
+        RectTransform timer = Ui("Timer", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT);
         menu.timeObject = timer.gameObject;
         menu.timerParentRectTransform = timer;
         Energy energy = Ui("Energy", timer, 0, 320).gameObject.AddComponent<Energy>();
@@ -133,7 +133,7 @@ public static partial class Player
     /// </summary>
     static void BuildMenuPanels(Menu menu, Transform root)
     {
-        RectTransform playBar = Ui("Play Bar", root, 0, 0, 800, 690);
+        RectTransform playBar = Ui("Play Bar", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT);
         menu.menuParentRectTransform = playBar;
         menu.menuButton = NewButton("Menu Button", playBar, "MENU", 250, -300, menu.ToggleMenu);
         // The menu's buttons ride a screen above the bar, so they come in as it slides down.
@@ -144,10 +144,10 @@ public static partial class Player
         menu.levelSetButtonObject = NewButton("Travel Button", playBar, "TRAVEL HERE", 0, menuRow + 60, menu.PickAreaShowDialog).gameObject;
         NewButton("Settings Button", playBar, "SETTINGS", 250, menuRow, menu.ToggleSettings);
 
-        RectTransform moonPanel = Ui("Moon Panel", root, 0, 0, 800, 690);
+        RectTransform moonPanel = Ui("Moon Panel", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT);
         menu.menuParentMoonRectTransform = moonPanel;
 
-        RectTransform settings = Ui("Settings Panel", root, 0, 0, 800, 690);
+        RectTransform settings = Ui("Settings Panel", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT);
         menu.settingsParentRectTransform = settings;
         NewButton("Settings Close Button", settings, "BACK", 0, -300, menu.ToggleSettings);
         RectTransform grid = Ui("Settings Grid", settings, 0, 60, 700, 300);
@@ -200,7 +200,7 @@ public static partial class Player
 
     static void BuildDialog(Transform root)
     {
-        Dialog dialog = Ui("Dialog", root, 0, 0, 800, 690).gameObject.AddComponent<Dialog>();
+        Dialog dialog = Ui("Dialog", root, 0, 0, Menu.REFERENCE_WIDTH, Menu.REFERENCE_HEIGHT).gameObject.AddComponent<Dialog>();
         dialog.backgroundImage = Picture("Dialog Background", dialog.transform, 0, 0, 4000, 4000);
         RectTransform box = Ui("Dialog Box", dialog.transform, 0, 0, 500, 300);
         dialog.dialogParent = box;

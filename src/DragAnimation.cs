@@ -56,7 +56,7 @@ public class DragAnimation : MonoBehaviour {
 
             if(bouncing) {
                 // The circle sways sideways by up to ±40 canvas units, which is 0.5 * 800 * 0.1.
-                circleRectTransform.anchoredPosition = new Vector3(offset * 0.5f * 800 * 0.1f, circleRectTransform.anchoredPosition.y, 0f);
+                circleRectTransform.anchoredPosition = new Vector3(offset * 0.5f * Menu.REFERENCE_WIDTH * 0.1f, circleRectTransform.anchoredPosition.y, 0f);
             }
             if(Game.instance.state != Game.State.PLAYING) {
                 AbortTutorial();

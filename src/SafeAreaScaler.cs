@@ -49,10 +49,10 @@ public class SafeAreaScaler : MonoBehaviour {
         float widthScale = Screen.safeArea.width - Screen.width;
         // Half of the width difference in reference units; e.g. 100 pixels less on a 2000 wide
         // screen gives -20. Values are zero or negative.
-        widthScale = widthScale * 0.5f * 800f / (Screen.width);
+        widthScale = widthScale * 0.5f * Menu.REFERENCE_WIDTH / (Screen.width);
 
         float heightScale = Screen.safeArea.height - Screen.height;
-        heightScale = heightScale * 0.5f * 690 / Screen.height;
+        heightScale = heightScale * 0.5f * Menu.REFERENCE_HEIGHT / Screen.height;
 
         for(int i = 0 ; i < screenRects.Length ; i++) {
             screenRects[i].sizeDelta = new Vector2(widthScale, heightScale);

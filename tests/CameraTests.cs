@@ -107,7 +107,7 @@ public class CameraTests
             run.Wait(0.1f);
             Assert.Equal(GridLayoutGroup.Constraint.FixedColumnCount, grid.constraint);
             Assert.True(Camera.main.fieldOfView > 60f);
-            Assert.Equal((1200f - 1280f) * 0.5f * 690f / 1280f, GameObject.FindGameObjectWithTag("ScreenRect").GetComponent<RectTransform>().sizeDelta.y, 3);
+            Assert.Equal((1200f - 1280f) * 0.5f * Menu.REFERENCE_HEIGHT / 1280f, GameObject.FindGameObjectWithTag("ScreenRect").GetComponent<RectTransform>().sizeDelta.y, 3);
             run.Key(KeyCode.Escape);
             run.Wait(0.6f);
             float narrow = GameRun.Find<MoonUI>().transform.localScale.x;
