@@ -157,7 +157,7 @@ public class EnergyAdderUI : MonoBehaviour
 		float t = 0;
 
 		// Energy is capped at 240, matching the cap in DistanceToEnergy.
-		float energy = Mathf.Min(savedNotGroundedDistance + extra, 240);
+		float energy = Mathf.Min(savedNotGroundedDistance + extra, EnergyAdder.MAX_NOT_GROUNDED_DISTANCE);
 
 		Energy.instance.Add(energy);
 		
@@ -227,11 +227,11 @@ public class EnergyAdderUI : MonoBehaviour
 		}
 		else
 		{
-			f = Mathf.Min(f, 240);
+			f = Mathf.Min(f, EnergyAdder.MAX_NOT_GROUNDED_DISTANCE);
 			
 			// 10 is given for free
 			
-			return (f - 10) / 230f;
+			return (f - EnergyAdder.MIN_NOT_GROUNDED_DISTANCE) / 230f;
 		}
 	}
 

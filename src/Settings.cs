@@ -43,7 +43,7 @@ public static class Settings
     {
         PlayerPrefs.SetInt("dataLoadedArea", seed);
         PlayerPrefs.DeleteKey("dataSavedLastFlagIndex");
-        for (int i = 0; i < 5; i++) PlayerPrefs.DeleteKey("dataSavedFlag_" + i);
+        for (int i = 0; i < Flag.MAX_FLAG_NUMBER; i++) PlayerPrefs.DeleteKey("dataSavedFlag_" + i);
         PlayerPrefs.DeleteKey("dataSavedLastFlagIndex");
         PlayerPrefs.DeleteKey("dataAreaCompleted");
     }
@@ -85,8 +85,8 @@ public static class Settings
     public static bool GetSavedFlagInArea(out int savedLastFlagIndex, out bool[] visitedFlags)
     {
         // Visited Flags
-        visitedFlags = new bool[5];
-        for (int i = 0; i < 5; i++)
+        visitedFlags = new bool[Flag.MAX_FLAG_NUMBER];
+        for (int i = 0; i < Flag.MAX_FLAG_NUMBER; i++)
         {
             int v = PlayerPrefs.GetInt("dataSavedFlag_" + i, 0);
             visitedFlags[i] = v == 1;

@@ -54,15 +54,15 @@ public class TimeAdderUI : MonoBehaviour
 
         rectTransform.anchoredPosition = defaultPosition;
 
-        while(t < 10f){
-            t = Mathf.Clamp(t + Time.deltaTime * 30, 0, 10);
+        while(t < Energy.GATE_TIME){
+            t = Mathf.Clamp(t + Time.deltaTime * 30, 0, Energy.GATE_TIME);
             float ease = EasingCurves.easeOutCubic(0,10,t);
             UpdateText(t);
             yield return null;
         }
         // Writes the final value explicitly so the label always ends on +10.00, whatever the last
         // frame's step was.
-        UpdateText(10);
+        UpdateText(Energy.GATE_TIME);
         yield return new WaitForSeconds(1);
         rectTransform.anchoredPosition += Vector2.right * 2000;
     }
