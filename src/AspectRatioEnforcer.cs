@@ -16,7 +16,7 @@ public class AspectRatioEnforcer : MonoBehaviour {
 
         //width > height
         if(Screen.width > Screen.height) {
-            float currentAspectRatio = (float)Screen.width / (float)Screen.height;
+            float currentAspectRatio = (float)Screen.width / Screen.height;
             float wantedAspectRatio = 16f / 9f;
             // On a 4:3 screen this gives 0.75, a viewport 0.75 high with offset 0.125. Screens
             // wider than 16:9 give a ratio above 1: they are pillarboxed to 1 / ratio wide instead.
@@ -29,7 +29,7 @@ public class AspectRatioEnforcer : MonoBehaviour {
 
         //width < height
         else {
-            float currentAspectRatio = (float)Screen.width / (float)Screen.height;
+            float currentAspectRatio = (float)Screen.width / Screen.height;
             float wantedAspectRatio = 9f / 16f;
             // Portrait 3:4 (0.75) gives 0.5625 / 0.75 = 0.75 width, centered with offset 0.125.
             // Screens taller than 9:16 give a ratio above 1: they are letterboxed to 1 / ratio high.

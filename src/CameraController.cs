@@ -243,7 +243,7 @@ public class CameraController : CameraBase {
 
         t = 0f;
 
-        ((FlareLayer)camera.GetComponent<FlareLayer>()).enabled = false;
+        camera.GetComponent<FlareLayer>().enabled = false;
 
         // Opens on World.instance.lastFlag, starting 20 up and 10 out from the flag and easing
         // toward the same framing as ArriveAtFlagPan.
@@ -282,7 +282,7 @@ public class CameraController : CameraBase {
         
         yield return 0;
         
-        ((FlareLayer)camera.GetComponent<FlareLayer>()).enabled = true;
+        camera.GetComponent<FlareLayer>().enabled = true;
         
     }
 
@@ -297,7 +297,7 @@ public class CameraController : CameraBase {
         camera.farClipPlane = 500000f;
         float defaultFOV = camera.fieldOfView;
 
-        ((FlareLayer)GetComponent<FlareLayer>()).enabled = false;
+        GetComponent<FlareLayer>().enabled = false;
 
         MoonIntro moonIntro = Object.FindObjectOfType<MoonIntro>();
         Material moonIntroMaterial = moonIntro.GetComponent<Renderer>().material;
@@ -389,7 +389,7 @@ public class CameraController : CameraBase {
         Shader.SetGlobalFloat("_FogDistance", DEFAULT_FOG);
         camera.farClipPlane = saveFarClipPlane;
         earthObject.SetActive(true);
-        ((FlareLayer)GetComponent<FlareLayer>()).enabled = true;
+        GetComponent<FlareLayer>().enabled = true;
 
         Game.instance.EndCameraPan();
     }

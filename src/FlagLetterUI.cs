@@ -29,7 +29,7 @@ public class FlagLetterUI : MonoBehaviour
 		
 		for (int i = 0; i < World.instance.allFlags.Length; i++)
 		{
-			GameObject go = Instantiate(flagLetterPrefab) as GameObject;
+			GameObject go = Instantiate(flagLetterPrefab);
 			flagLetterTexts[i] = go.GetComponent<Text>();
 			
 			flagLetterTexts[i].text = World.instance.allFlags[i].visited ? World.instance.allFlags[i].flagLetter : "·";

@@ -89,7 +89,7 @@ public class LineGenerator : Generator
 			{
             	// Interpolates from posA toward posB. Since i never reaches numberOfDots, posB
             	// itself is never placed.
-            	Vector2 newPos = (float)(numberOfDots - i)/(float)numberOfDots * posA + (float)i/(float)numberOfDots * posB;
+            	Vector2 newPos = (float)(numberOfDots - i)/numberOfDots * posA + (float)i/numberOfDots * posB;
             	
 
             	newVectorMultiplier += rnd.Random(-1f, 1f);

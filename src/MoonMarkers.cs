@@ -89,7 +89,7 @@ public class MoonMarkers : MonoBehaviour {
             // markerCount never exceeds markers.Count here, so markers[markerCount] below is
             // always valid.
             if(markerCount >= markers.Count) {
-                newMarker = (GameObject)Instantiate(markerPrefab);
+                newMarker = Instantiate(markerPrefab);
                 newMarker.transform.parent = transform;
                 newMarker.layer = LayerMask.NameToLayer("MoonUI");
                 markers.Add(newMarker.transform);
@@ -137,7 +137,7 @@ public class MoonMarkers : MonoBehaviour {
                 GameObject newMarker;
 
                 if(markerCount >= markers.Count) {
-                    newMarker = (GameObject)Instantiate(markerPrefab);
+                    newMarker = Instantiate(markerPrefab);
                     newMarker.transform.parent = transform;
                     newMarker.layer = LayerMask.NameToLayer("MoonUI");
                     markers.Add(newMarker.transform);

@@ -63,7 +63,7 @@ public class MoonUI : MonoBehaviour {
     
      void OnUpdateSettings() {
         // 18 completed path areas fill the moon; e.g. 9 gives 0.5.
-        areaAmount = Mathf.Clamp01((float)(Settings.GetAreasCompletedOnPath()) / 18f);
+        areaAmount = Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
         SetMoonArea(areaAmount);
         areasCompletedOnPath = Settings.GetAreasCompletedOnPath();
         UpdateUI();
@@ -310,7 +310,7 @@ public class MoonUI : MonoBehaviour {
 
         unroundedRotation = transform.rotation;
 
-        areaAmount = Mathf.Clamp01((float)(Settings.GetAreasCompletedOnPath()) / 18f);
+        areaAmount = Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
 
         SetMoonArea(areaAmount);
 
@@ -318,7 +318,7 @@ public class MoonUI : MonoBehaviour {
     }
 
     public float GetSavedMoonArea() {
-        return Mathf.Clamp01((float)(Settings.GetAreasCompletedOnPath()) / 18f);
+        return Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
     }
 
     public void SetMoonArea(float areaAmount) {
@@ -406,14 +406,14 @@ public class MoonUI : MonoBehaviour {
 
             // -1 shows grey, more than 24 hours white, and 24 or fewer in the highlight colour.
             if(hourSinceComplete == -1) {
-                ((Graphic)lastCompleteText).color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1f);
+                lastCompleteText.color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1f);
             } else if(hourSinceComplete > 24) {
-                ((Graphic)lastCompleteText).color = new UnityEngine.Color(1f, 1f, 1f, 1f);
+                lastCompleteText.color = new UnityEngine.Color(1f, 1f, 1f, 1f);
             } else {
-                ((Graphic)lastCompleteText).color = Menu.HIGHLIGHT_COLOR;
+                lastCompleteText.color = Menu.HIGHLIGHT_COLOR;
             }
             
-            ((Graphic)terrainTypeImage).color = new UnityEngine.Color(1f, 1f, 1f, 1f);
+            terrainTypeImage.color = new UnityEngine.Color(1f, 1f, 1f, 1f);
 
             if(!typeImagesLoaded) {
                 LoadTypeImages();
@@ -425,11 +425,11 @@ public class MoonUI : MonoBehaviour {
             isCurrentArea = currentAreaCoordinates[0] == coordinatesX && currentAreaCoordinates[1] == coordinatesZ;
             
         } else {
-            ((Graphic)lastCompleteText).color = new UnityEngine.Color(1f, 1f, 1f, 1f);
+            lastCompleteText.color = new UnityEngine.Color(1f, 1f, 1f, 1f);
             // Uses a space rather than an empty string to clear the text.
             lastCompleteText.text = " ";
             
-            ((Graphic)terrainTypeImage).color = new UnityEngine.Color(1f, 1f, 1f, 0f);
+            terrainTypeImage.color = new UnityEngine.Color(1f, 1f, 1f, 0f);
             seedText.text = " ";
         }
     }

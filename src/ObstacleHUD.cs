@@ -37,7 +37,7 @@ public class ObstacleHUD : MonoBehaviour {
         camera = UnityEngine.Camera.main;
 
         for(int i = 0 ; i < obstacleCrosses.Length; i++) {
-            GameObject crossGo = (GameObject)Instantiate(obstacleCrossPrefab);
+            GameObject crossGo = Instantiate(obstacleCrossPrefab);
             crossGo.transform.parent = transform;
 
             crossGo.transform.position = Vector3.zero;
