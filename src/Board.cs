@@ -100,7 +100,7 @@ public class Board : MonoBehaviour
     void Update()
     {
         Vector3 targetPosition;
-        Vector3 targetAngles = Vector3.zero;
+        Vector3 targetAngles;
         Quaternion parentTransformRotation;
         // Target values are computed before the state check, so the ground probe runs even in
         // frames that return early.

@@ -238,10 +238,7 @@ public class CameraController : CameraBase {
     IEnumerator StartPan () {
         Game.instance.StartCameraPan(true);
 
-        // The starting value of 1 is overwritten straight away; the pan begins at t = 0.
-        float t = 1f;
-
-        t = 0f;
+        float t = 0f;
 
         camera.GetComponent<FlareLayer>().enabled = false;
 
@@ -567,7 +564,6 @@ public class CameraController : CameraBase {
         // saved when it opened.
         if(toMenu) { beforeMenuRotation = transform.rotation; }
         beforeMenuRotation.eulerAngles = new Vector3(0f, beforeMenuRotation.eulerAngles.y, 0f);
-        Quaternion originRotation = transform.rotation;
         // -89.99 rather than -90 keeps the Euler conversion away from the gimbal point straight
         // up.
         Quaternion lookUpRotation = Quaternion.AngleAxis(-89.99f, transform.right) * transform.rotation;

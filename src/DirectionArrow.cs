@@ -99,8 +99,6 @@ public class DirectionArrow : MonoBehaviour {
             close = distanceToTarget < 10;
             distanceText.text = Mathf.Round(distanceToTarget) + "m";
 
-            float t = 1f - Mathf.Clamp(distanceToTarget / MAX_DISTANCE, 0, 1f);
-            t = Mathf.Clamp(t * 0.6f + 0.4f, 0.55f, 0.9f);
             flagLetterText.text = currentFlag.visited ? (currentFlag.flagLetter) : "·";
             yield return new WaitForSeconds(interval);
         }
@@ -110,7 +108,6 @@ public class DirectionArrow : MonoBehaviour {
     /// Called each LateUpdate by Directions, before label staggering and UpdateAdditionalUI.
     /// </summary>
     public void UpdateUI() {
-        var screenCenter = new Vector3(Screen.width, Screen.height, 0) * 0.5f;
         if (currentTarget == null) return;
 
         if(!isEnabled) {
@@ -123,12 +120,12 @@ public class DirectionArrow : MonoBehaviour {
             return;
         }
 
-        Vector3 screenCentere = new Vector3(Screen.width, Screen.height, 0) / 2;
+        Vector3 screenCenter = new Vector3(Screen.width, Screen.height, 0) / 2;
         Vector3 screenPoint = camera.WorldToScreenPoint(currentTarget.position);
 
         // Within screen
         if(screenPoint.z > 0 && screenPoint.x > 0 && screenPoint.x < Screen.width && screenPoint.y > 0 & screenPoint.y < Screen.height) {
-            screenPoint -= screenCentere;
+            screenPoint -= screenCenter;
             // X is flipped here and flipped back in the canvasPos conversion, so the sign ends up
             // unchanged.
             screenPoint.x = screenPoint.x * -1;
@@ -147,32 +144,31 @@ public class DirectionArrow : MonoBehaviour {
             // A point behind the camera projects mirrored, so it is negated to make the arrow
             // point the right way.
             if (screenPoint.z < 0) screenPoint *= -1;
-            screenPoint -= screenCentere;
+            screenPoint -= screenCenter;
             float angle = Mathf.Atan2(screenPoint.y, screenPoint.x);
             // The angle is shifted by 90 degrees so that 0 points up. Then sin gives the x part
             // and cos gives the y part.
             angle -= 90 * Mathf.Deg2Rad;
             float cos = Mathf.Cos(angle);
             float sin = Mathf.Sin(angle);
-            screenPoint = screenCentere + new Vector3(sin * 150, cos * 150, 0);
             // m is the edge slope cos/sin. It goes infinite when sin is 0, which is straight up or
             // down.
             float m = cos / sin;
 
             // First the point is clamped to the top or bottom edge: x = halfHeight / m.
             if (cos > 0) {
-                screenPoint = new Vector3(screenCentere.y / m, screenCentere.y, 0);
+                screenPoint = new Vector3(screenCenter.y / m, screenCenter.y, 0);
             } else {
-                screenPoint = new Vector3(-screenCentere.y / m, -screenCentere.y, 0);
+                screenPoint = new Vector3(-screenCenter.y / m, -screenCenter.y, 0);
             }
 
             // If that point overshoots a side edge, it is clamped to the side instead. For
             // example, on a 1920x1080 screen at 45°, m=1 gives (540,540), which is inside the
             // half-width of 960.
-            if (screenPoint.x > screenCentere.x) {
-                screenPoint = new Vector3(screenCentere.x, screenCentere.x * m, 0);
-            } else if (screenPoint.x < -screenCentere.x) {
-                screenPoint = new Vector3(-screenCentere.x, -screenCentere.x * m, 0);
+            if (screenPoint.x > screenCenter.x) {
+                screenPoint = new Vector3(screenCenter.x, screenCenter.x * m, 0);
+            } else if (screenPoint.x < -screenCenter.x) {
+                screenPoint = new Vector3(-screenCenter.x, -screenCenter.x * m, 0);
             }
 
             transform.localRotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg);

@@ -21,7 +21,6 @@ public class Directions : MonoBehaviour {
     void Start () {
         allFlags = GameObject.FindGameObjectsWithTag("Flag");
         directionArrows = new DirectionArrow[allFlags.Length];
-        List<GameObject> list = new List<GameObject>();
         var menuParentRectTransform = GetComponent<Menu>().menuParentRectTransform;
         for(int i = 0; i < allFlags.Length; i++) {
             GameObject newGameObject = Instantiate(directionPrefab);

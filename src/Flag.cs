@@ -203,8 +203,6 @@ public class FlagGenerator : Generator
         // seed, so the same area always gets the same layout.
         InstanceRandom rnd = new InstanceRandom(seed + this.seed + terrainSize.Seed(rect), 100);
 
-        float densityMod = rect.size.x * rect.size.z;
-        
         FlagScatter(terrainSize.dimensions, spatialHash, rnd, prob, stop);
         if (stop != null && stop(0)) return;
 

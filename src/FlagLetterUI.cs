@@ -120,9 +120,7 @@ public class FlagLetterUI : MonoBehaviour
 		{
 			for (int i = 0; i < World.instance.allFlags.Length; i++)
 			{		
-				float alpha = 1f;
-				Color color = new Color(1, 1, 1, alpha);
-				flagLetterTexts[i].color = color;
+				flagLetterTexts[i].color = new Color(1, 1, 1, 1f);
 
 				flagLetterTexts[i].text = World.instance.allFlags[i].visited ? World.instance.allFlags[i].flagLetter : "·";
 			}

@@ -206,20 +206,18 @@ public class Gate : MonoBehaviour
         float averageHeight = 0f;
         for (int i = 0; i < gateTransforms.Length; i++)
         {
-            RaycastHit hit = new RaycastHit();
-            float height = World.PositionToGroundBrightness(gateTransforms[i].position, out hit);
+            RaycastHit hit;
+            World.PositionToGroundBrightness(gateTransforms[i].position, out hit);
             gateTransforms[i].position = hit.point;
             averageHeight += gateTransforms[i].position.y;
             // The shadow is lifted 0.1 along the ground normal, above the surface it lies on.
             gateShadowTransforms[i].position = hit.point + (hit.normal * 0.1f);
             
-            Quaternion q = Quaternion.LookRotation(hit.normal, gateTransforms[i].right);
-            gateShadowTransforms[i].rotation = q;
+            gateShadowTransforms[i].rotation = Quaternion.LookRotation(hit.normal, gateTransforms[i].right);
         }
 
-        Vector3 h = gateShadowTransforms[0].position;
         // Only the first two shadows are compared; a height gap of 5 or more hides the whole gate.
-        if ( Mathf.Abs(h.y - gateShadowTransforms[1].position.y) < 5f)
+        if ( Mathf.Abs(gateShadowTransforms[0].position.y - gateShadowTransforms[1].position.y) < 5f)
         {
             gameObject.SetActive(true);
             averageHeight /= gateTransforms.Length;

@@ -43,7 +43,6 @@ public class GridGenerator : Generator
         // Combines the graph seed, this node's seed and the chunk seed, so each chunk gets its own
         // repeatable sequence.
         InstanceRandom rnd = new InstanceRandom(seed + this.seed + terrainSize.Seed(rect), 100);
-        float sizeMultiplier = rect.size.x * rect.size.z;
 
         // The fractional part of Number is dropped, so 10.9 places a 10 x 10 grid.
         int numberInt = (int)number;

@@ -36,7 +36,6 @@ public class LineGenerator : Generator
 
         SpatialHash spatialHash = new SpatialHash(new Vector2(rect.offset.x, rect.offset.z), rect.size.x, resolution:16);
         InstanceRandom rnd = new InstanceRandom(seed + this.seed + terrainSize.Seed(rect), 100);
-        float sizeMultiplier = terrainSize.dimensions * terrainSize.dimensions;
 
         //randomizing positions, storing instances in SpatialHash
         LineGeneratorAlgorithm(number, spatialHash, rnd, probMatrix, stop);

@@ -344,8 +344,6 @@ public class Menu : MonoBehaviour
 		// Restores the menu button height, which SlideUI may have left at 0.
 		menuButton.GetComponent<RectTransform>().sizeDelta = new Vector2(menuButton.GetComponent<RectTransform>().sizeDelta.x, buttonMenuDefaultHeight);
 
-		bool currenAreaIsCompleted = Settings.GetAreaCompleted(Settings.GetLastLoadedAreaSeed());
-
 		if (slideIn)
 		{			
 			if (lockToMenu)

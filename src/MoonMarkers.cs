@@ -143,7 +143,7 @@ public class MoonMarkers : MonoBehaviour {
                     markers.Add(newMarker.transform);
                 }
 
-                int[] c = SetupTransform(markers[markerCount].transform, completed[i], MARKER_TYPE.COMPLETED);
+                SetupTransform(markers[markerCount].transform, completed[i], MARKER_TYPE.COMPLETED);
 
                 markerCount++;
             }

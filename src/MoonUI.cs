@@ -72,8 +72,7 @@ public class MoonUI : MonoBehaviour {
     void LoadTypeImages() {
         typeImages = new Sprite[13];
         for(int i = 0 ; i < typeImages.Length; i++) {
-            Sprite type = Resources.Load<Sprite>("Types/type_" + i.ToString("D2"));
-            typeImages[i] = type;
+            typeImages[i] = Resources.Load<Sprite>("Types/type_" + i.ToString("D2"));
         }
 
         typeImagesLoaded = true;
@@ -154,13 +153,9 @@ public class MoonUI : MonoBehaviour {
         while (f < 1f) {
             f= Mathf.Clamp01(f + Time.deltaTime * 1.5f);
 
-            float tweenAmount = Menu.DefaultEase(f);
-
             float radius = 5f * (1f-f);
 
-            Quaternion q = Quaternion.Euler(Mathf.Sin(f * 5f) * radius, 0f, Mathf.Cos(f * 5f) * radius);
-
-            transform.rotation = originRotation * q;
+            transform.rotation = originRotation * Quaternion.Euler(Mathf.Sin(f * 5f) * radius, 0f, Mathf.Cos(f * 5f) * radius);
 
             yield return 0;
         }

@@ -72,7 +72,7 @@ public class ObstacleHUD : MonoBehaviour {
         // Destroyed colliders can appear as null until the next query and are skipped.
         for (int i = 0; i < closeRocks.Length && crossCount < obstacleCrosses.Length; i++) {
             if (i < closeRocks.Length) {
-                Vector3 raiseUpVector = Vector3.zero;
+                Vector3 raiseUpVector;
                 
                 if (closeRocks[i] == null) {
                     continue;

@@ -17,8 +17,7 @@ public class ObstacleManager : MonoBehaviour
         boardTransform = FindObjectOfType<Board>().transform;
         for (int i = 0; i < OBSTACLE_NUM; i++)
         {
-            GameObject g = Instantiate(rockPrefab);
-            obstacles[i] = g.transform;
+            obstacles[i] = Instantiate(rockPrefab).transform;
             // Scales from 0.1 to 0.8 give rocks of varied size.
             obstacles[i].localScale = Vector3.one * Random.Range(0.1f, 0.8f);
             obstacles[i].rotation = Random.rotation;

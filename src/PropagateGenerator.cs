@@ -38,7 +38,6 @@ public class PropagateGenerator : Generator
 
         // The output holds only the copies. The original input points are not included.
         SpatialHash spatialHash = new SpatialHash(new Vector2(rect.offset.x, rect.offset.z), rect.size.x, 16);
-        InstanceRandom rnd = new InstanceRandom(seed + this.seed + terrainSize.Seed(rect), 100);
 
 
         int multiplierId = 0;

@@ -10,8 +10,6 @@ public class Rater : MonoBehaviour {
     // Use this for initialization
 	void Start () {
 
-        bool test1 = Settings.GetTotalCompletedAreas() % 2 == 0;
-
         Game.OnCameraPan += OnCameraPan;
         Game.OnArrive += OnArrive;
 	}

@@ -45,13 +45,8 @@ public class RegularWavesGenerator : Generator
 
 		if (stop != null && stop(0)) return;
 
-		// The seeds are combined by XOR here, unlike the additive seeding in the point nodes.
-		Noise noise = new Noise(seed ^ this.seed, 128*128);
-
         float lowHigh = high - low;
         
-        int octaves = (int)Mathf.Log(size, 2) + 1;
-
         
 
         Coord min = resMatrix.rect.Min;

@@ -67,10 +67,9 @@ public class Rock : MonoBehaviour
             if (Vector3.SqrMagnitude(lastPosition - transform.position) > 0.1f)
             {
                 lastPosition = transform.position;
-                float b = World.instance.GetNormalXAt(transform.position);
                 // Maps the normal's x to a block index: -0.5 gives 0, 0 gives 5, and anything at
                 // 0.45 or above ends up at 9 after clamping.
-                materialPropertyBlockIndex = Mathf.RoundToInt((b + 0.5f) * 10f);
+                materialPropertyBlockIndex = Mathf.RoundToInt((World.instance.GetNormalXAt(transform.position) + 0.5f) * 10f);
                 materialPropertyBlockIndex = Mathf.Clamp(materialPropertyBlockIndex, 0, mpb.Length - 1);
                 gameObject.name = baseName + materialPropertyBlockIndex + "   " + mpb.Length;
                 for (int i = 0; i < renderers.Length; i++)

@@ -50,13 +50,10 @@ public class TimeAdderUI : MonoBehaviour
     IEnumerator Animate(){
         float t = 0;
 
-        Vector2 downPosition = defaultPosition + new Vector2(0, -250);
-
         rectTransform.anchoredPosition = defaultPosition;
 
         while(t < Energy.GATE_TIME){
             t = Mathf.Clamp(t + Time.deltaTime * 30, 0, Energy.GATE_TIME);
-            float ease = EasingCurves.easeOutCubic(0,10,t);
             UpdateText(t);
             yield return null;
         }

@@ -111,8 +111,6 @@ public class Tricks : MonoBehaviour
 
     IEnumerator BoostForward()
     {
-        float timer = 0;
-
         yield return new WaitForSeconds(0.20f);
         steering.TrickBoost();
     }

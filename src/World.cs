@@ -114,8 +114,7 @@ public class World : MonoBehaviour
 
 	void OnArrive(Flag flag, bool isNewFlag)
 	{
-		bool isNewFlag2 = !flag.visited;
-        if (isNewFlag2)
+        if (!flag.visited)
         {
             flag.visited = true;
             visitedFlags++;
@@ -163,8 +162,6 @@ public class World : MonoBehaviour
 
 		int currentSeed = Settings.GetLastLoadedAreaSeed();
 		char[] letters = LetterLoader.LoadLetters(allFlags.Length, currentSeed);
-
-		TerrainData terrain = FindObjectOfType<TerrainData>();
 
 		bool[] visits;
 		int saveIndex;
@@ -302,7 +299,7 @@ public class World : MonoBehaviour
 	void OnGenerateCompleted(Terrain terrain)
 	{
 		terrain.gameObject.isStatic = true;
-        AmplifyMotionObjectBase motionObject = terrain.gameObject.AddComponent<AmplifyMotionObjectBase>();
+        terrain.gameObject.AddComponent<AmplifyMotionObjectBase>();
 	}
 
 	public float GetNormalXAt( Vector3 v )

@@ -7,8 +7,7 @@ public class iOSAndroidString : MonoBehaviour
     void Start()
     {
 
-        Text t = GetComponent<Text>();
         // The label is always PURCHASE on every platform.
-        t.text = "PURCHASE";
+        GetComponent<Text>().text = "PURCHASE";
     }
 }
