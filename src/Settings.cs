@@ -88,8 +88,7 @@ public static class Settings
         visitedFlags = new bool[Flag.MAX_FLAG_NUMBER];
         for (int i = 0; i < Flag.MAX_FLAG_NUMBER; i++)
         {
-            int v = PlayerPrefs.GetInt("dataSavedFlag_" + i, 0);
-            visitedFlags[i] = v == 1;
+            visitedFlags[i] = PlayerPrefs.GetInt("dataSavedFlag_" + i, 0) == 1;
         }
         savedLastFlagIndex = PlayerPrefs.GetInt("dataSavedLastFlagIndex", -1);
         return PlayerPrefs.GetInt("dataAreaCompleted", 0) == 1;
@@ -140,11 +139,9 @@ public static class Settings
         // Save visited flags
         for (int i = 0; i < allFlags.Length; i++)
         {
-            int b = allFlags[i].visited ? 1 : 0;
-            PlayerPrefs.SetInt("dataSavedFlag_" + i, b);
+            PlayerPrefs.SetInt("dataSavedFlag_" + i, allFlags[i].visited ? 1 : 0);
         }
-        int c = areaCompleted ? 1 : 0;
-        PlayerPrefs.SetInt("dataAreaCompleted", c);
+        PlayerPrefs.SetInt("dataAreaCompleted", areaCompleted ? 1 : 0);
 
         PlayerPrefs.SetInt("dataSavedLastFlagIndex", lastFlag.flagLetterIndex);
 
@@ -251,8 +248,7 @@ public static class Settings
 
     public static void SetSFXOn(bool b)
     {
-        int i = b ? 1 : 0;
-        PlayerPrefs.SetInt("dataSFXOn", i);
+        PlayerPrefs.SetInt("dataSFXOn", b ? 1 : 0);
         PlayerPrefs.Save();
         if (OnUpdateSettings != null) OnUpdateSettings();
     }
@@ -283,8 +279,7 @@ public static class Settings
 
     public static void SetMusicOn(bool b)
     {
-        int i = b ? 1 : 0;
-        PlayerPrefs.SetInt("dataMusicOn", i);
+        PlayerPrefs.SetInt("dataMusicOn", b ? 1 : 0);
         PlayerPrefs.Save();
         if (OnUpdateSettings != null) OnUpdateSettings();
     }
@@ -310,14 +305,12 @@ public static class Settings
     /// </summary>
     public static void ShowGameOverTutorial()
     {
-        int i = GetGameOverTutorialShownCount();
-        PlayerPrefs.SetInt("dataGameOverTutorialShownCount", i+1);
+        PlayerPrefs.SetInt("dataGameOverTutorialShownCount", GetGameOverTutorialShownCount() + 1);
     }
 
     public static void SetHighQualityOn(bool b)
     {
-        int i = b ? 1 : 0;
-        PlayerPrefs.SetInt("dataHighQuality", i);
+        PlayerPrefs.SetInt("dataHighQuality", b ? 1 : 0);
         PlayerPrefs.Save();
         if (OnUpdateSettings != null) OnUpdateSettings();
     }
@@ -325,9 +318,8 @@ public static class Settings
 
 	public static void SetInvertControlsOn(bool b)
 	{
-        int i = b ? 1 : 0;
         Debug.Log("Invert: " + b);
-		PlayerPrefs.SetInt("dataInvertControls", i);
+		PlayerPrefs.SetInt("dataInvertControls", b ? 1 : 0);
 		PlayerPrefs.Save();
 		if (OnUpdateSettings != null) OnUpdateSettings();
 	}	
