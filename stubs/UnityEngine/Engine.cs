@@ -467,8 +467,7 @@ namespace UnityEngine
         {
             if (root.destroyed) return;
             List<GameObject> subtree = Subtree(root);
-            bool prefab = root.isPrefab;
-            if (!prefab)
+            if (!root.isPrefab)
             {
                 foreach (GameObject go in subtree)
                 {
