@@ -17,12 +17,12 @@ public class DevelopmentTools : MonoBehaviour
     /// <summary>
     /// Places a named debug cube with no collider, so it never affects physics.
     /// </summary>
-    public static void CreateBox(Vector3 position, string n)
+    public static void CreateBox(Vector3 position, string boxName)
     {
 
         GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
         box.transform.position = position;
-        box.name = n;
+        box.name = boxName;
 
         Destroy(box.GetComponent<Collider>());
     }

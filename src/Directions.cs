@@ -13,7 +13,7 @@ public class Directions : MonoBehaviour {
     /// <summary>
     /// Orders the labels by canvas x, left to right, for the overlap pass.
     /// </summary>
-    private static System.Comparison<RectTransform> sf = 
+    private static System.Comparison<RectTransform> compareByCanvasX = 
     (RectTransform c1, RectTransform c2) => {
         return c1.anchoredPosition.x.CompareTo(c2.anchoredPosition.x);
     };
@@ -47,7 +47,7 @@ public class Directions : MonoBehaviour {
             if(directionArrows[i].close) continue;
             visibleDistanceTexts.Add(directionArrows[i].distanceText.rectTransform);
         }
-        visibleDistanceTexts.Sort(sf);
+        visibleDistanceTexts.Sort(compareByCanvasX);
 
         float minDistance = 65f;
         // Only even-indexed labels are moved, 20 units down, so neighbours alternate height. Each

@@ -105,8 +105,8 @@ public class DragAnimation : MonoBehaviour {
 
         while(t < 1f) {
             t += Time.deltaTime;
-            float ee = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
-            SetAlpha(ee);
+            float e = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
+            SetAlpha(e);
             yield return 0;
         }
 
@@ -124,9 +124,9 @@ public class DragAnimation : MonoBehaviour {
             t = 0;
             while(t < 1f) {
                 t += Time.deltaTime * 10;
-                float ee = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
-                circleRectDottedTransform.localScale = Vector3.one * (1f + ee * 0.1f);
-                SetAlpha(ee);
+                float e = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
+                circleRectDottedTransform.localScale = Vector3.one * (1f + e * 0.1f);
+                SetAlpha(e);
                 yield return 0;
             }
             
@@ -137,8 +137,8 @@ public class DragAnimation : MonoBehaviour {
 
         while(t > 0f) {
             t -= Time.deltaTime;
-            float ee = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
-            SetAlpha(ee);
+            float e = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
+            SetAlpha(e);
             yield return 0;
         }
         SetAlpha(0f);
@@ -154,8 +154,8 @@ public class DragAnimation : MonoBehaviour {
         float t = 0f;
         while(t < 1f) {
             t = Mathf.Clamp01(t + Time.deltaTime);
-            float ee = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
-            simpleText.color = new Color(1f, 1f, 1f, ee);
+            float e = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
+            simpleText.color = new Color(1f, 1f, 1f, e);
             yield return 0;
         }
 
@@ -163,8 +163,8 @@ public class DragAnimation : MonoBehaviour {
 
         while(t > 0f) {
             t = Mathf.Clamp01(t - Time.deltaTime);
-            float ee = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
-            simpleText.color = new Color(1f, 1f, 1f, ee);
+            float e = EasingCurves.easeInOutCubic(0.0f, 1.0f, t);
+            simpleText.color = new Color(1f, 1f, 1f, e);
             yield return 0;
         }
 

@@ -285,8 +285,8 @@ public class FlagGenerator : Generator
 
 
             // set one position in middle
-            int doList = UnityEngine.Mathf.FloorToInt(rnd.Random(0, nrOfFlags));
-            localFlagPositions[doList] = middle;
+            int middleIndex = UnityEngine.Mathf.FloorToInt(rnd.Random(0, nrOfFlags));
+            localFlagPositions[middleIndex] = middle;
         }
 
         for (int i = 0; i < localFlagPositions.Length; i++)
@@ -299,13 +299,13 @@ public class FlagGenerator : Generator
 
     void SaveFlagPositions()
     {
-        List<Vector3> l = new List<Vector3>();
+        List<Vector3> positions = new List<Vector3>();
         foreach (SpatialObject so in spatialHash.AllObjs())
         {
-            l.Add(new Vector3(so.pos.x, 0, so.pos.y));
+            positions.Add(new Vector3(so.pos.x, 0, so.pos.y));
         }
 
-        TerrainLoader.flagPositions = l.ToArray();
+        TerrainLoader.flagPositions = positions.ToArray();
     }
 
 

@@ -35,28 +35,28 @@ public class LoadingCanvas : MonoBehaviour
 
 		// Wraps the coordinates into 0..360; above 180 counts as the other hemisphere, measured
 		// back from 360. For example 300 shows "N 060".
-		float latTmp = Mathf.Repeat(xz[0], 360);
-		float lonTmp = Mathf.Repeat(xz[1], 360);
+		float latitude = Mathf.Repeat(xz[0], 360);
+		float longitude = Mathf.Repeat(xz[1], 360);
 
 		string latitudeString;
 		string longitudeString;
 
-		if (latTmp > 180)
+		if (latitude > 180)
 		{
-			latitudeString = "N " + ((int)(360 - latTmp)).ToString("D3");
+			latitudeString = "N " + ((int)(360 - latitude)).ToString("D3");
 		}
 		else
 		{
-			latitudeString = "S " + ((int)(latTmp)).ToString("D3");
+			latitudeString = "S " + ((int)(latitude)).ToString("D3");
 		}
 		
-		if (lonTmp > 180)
+		if (longitude > 180)
 		{
-			longitudeString = "E " + (360 - (int)lonTmp).ToString("D3");
+			longitudeString = "E " + (360 - (int)longitude).ToString("D3");
 		}
 		else
 		{
-			longitudeString = "W " + ((int)(lonTmp)).ToString("D3");
+			longitudeString = "W " + ((int)(longitude)).ToString("D3");
 		}
 
 

@@ -39,15 +39,15 @@ public class ObstacleManager : MonoBehaviour
     void SetNewPosition(Transform t, bool init)
     {
         float angle = Random.value * Mathf.PI * 2f;
-        Vector3 ap = boardTransform.position;
+        Vector3 position = boardTransform.position;
         // At start, rocks are spread from 100 to 450 units out; respawns go 350 to 450 out, ahead
         // of the view.
-        float md = init ? MAX_DISTANCE * Random.Range(0.2f, 0.9f) : MAX_DISTANCE * Random.Range(0.7f, 0.9f);
-        ap = ap + new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * md;
+        float distance = init ? MAX_DISTANCE * Random.Range(0.2f, 0.9f) : MAX_DISTANCE * Random.Range(0.7f, 0.9f);
+        position = position + new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * distance;
         RaycastHit hit;
         // If no ground is hit the rock keeps its old position and is checked again on a later
         // pass.
-        if (World.instance.GetGroundAt(ap, out hit))
+        if (World.instance.GetGroundAt(position, out hit))
         {
             t.position = hit.point;
         }

@@ -19,8 +19,8 @@ public class SkyHandler : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        int whatToShow = Moon.SeedToArea(Settings.GetLastLoadedAreaSeed());
-        Debug.Log("Earth: " + whatToShow);
+        int area = Moon.SeedToArea(Settings.GetLastLoadedAreaSeed());
+        Debug.Log("Earth: " + area);
 
         terrainY = World.instance.GetTop();
 
@@ -28,7 +28,7 @@ public class SkyHandler : MonoBehaviour
         earthOffset = earthTransform.position;
         // The Earth gets lower as the area number rises: area 0 sits at 1800, area 5 at 600 above
         // the terrain top.
-        earthOffset.y = 1800f - (whatToShow) * 0.16f * 1500f;
+        earthOffset.y = 1800f - (area) * 0.16f * 1500f;
         earthMaterial = earthTransform.GetComponent<Renderer>().material;
 
         // The tilt is random within plus or minus 50 degrees, with a random spin around z.

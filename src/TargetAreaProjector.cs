@@ -25,10 +25,10 @@ public class TargetAreaProjector : MonoBehaviour
         }
         else
         {
-            float sv = Vector3.SqrMagnitude(cameraTransform.position - transform.position);
+            float sqrDistanceToCamera = Vector3.SqrMagnitude(cameraTransform.position - transform.position);
 
             // The projector shows only within 100 units of the camera.
-            projector.enabled = sv < 100f * 100f;
+            projector.enabled = sqrDistanceToCamera < 100f * 100f;
 
         }
 

@@ -30,15 +30,15 @@ public class TrailerCounter : MonoBehaviour
     void UpdateUI(float e)
     {
         int full = Mathf.FloorToInt(e);
-        int p = Mathf.RoundToInt(Mathf.Repeat(e, 1f) * 100f);
+        int decimals = Mathf.RoundToInt(Mathf.Repeat(e, 1f) * 100f);
         // Rounding a fraction of 0.995 or more gives 100, which would print three digits; it is
         // shown as 00 and carried into the whole part instead.
-        if (p == 100)
+        if (decimals == 100)
         {
-            p = 0;
+            decimals = 0;
             full++;
         }
-        energyText.text = full.ToString("D2") + "." + p.ToString("D2");
+        energyText.text = full.ToString("D2") + "." + decimals.ToString("D2");
 
         float f = Mathf.Clamp(e, 0, fullEnergy);
         energyEmptyRect.localScale = new Vector3(1f - (f / fullEnergy), energyEmptyRect.localScale.y, energyEmptyRect.localScale.z);

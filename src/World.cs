@@ -217,9 +217,9 @@ public class World : MonoBehaviour
 
 		float[,,] splatmapData = terrainData.GetAlphamaps(mapX, mapZ, 1, 1);
 		float[] tlerps = new float[splatmapData.GetUpperBound(2) + 1];
-		for ( int i2 = 0; i2 < tlerps.Length; i2++ )
+		for ( int i = 0; i < tlerps.Length; i++ )
 		{
-            tlerps[i2] = splatmapData[0, 0, i2];
+            tlerps[i] = splatmapData[0, 0, i];
 		}
 		//normal - flat - bumpy - ice
 		//red - green - blue - white

@@ -56,10 +56,10 @@ public sealed class GameRun : IDisposable
     /// <summary>
     /// A run started in the area of that seed and standing at its first flag.
     /// </summary>
-    public static GameRun AtFlag(int area)
+    public static GameRun AtFlag(int seed)
     {
         GameRun run = new GameRun();
-        SaveArea(area);
+        SaveArea(seed);
         run.Restart();
         run.ToFirstFlag();
         return run;
