@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The saved progress and the moon's map that the jobs rest on.
+/// The saved progress and the moon's map.
 /// </summary>
 public class ProgressRulesTests
 {
