@@ -19,9 +19,6 @@ public class KeyframeCamera : MonoBehaviour
     public EaseType easeType = EaseType.EASE_IN_OUT;
     public float speedMuliplierToNext = 0.1f;
     public float rotationDelay = 1f;
-    /// <summary>
-    /// The default fog density is 0.0018.
-    /// </summary>
-    public float targetFogAmount = 1.8f / 1000f;
+    public float targetFogAmount = CameraController.DEFAULT_FOG;
     public float targetFieldOfViewMultiplier = 1f;
 }
