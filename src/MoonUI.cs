@@ -62,8 +62,7 @@ public class MoonUI : MonoBehaviour {
     }
     
      void OnUpdateSettings() {
-        // 18 completed path areas fill the moon; e.g. 9 gives 0.5.
-        areaAmount = Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
+        areaAmount = GetSavedMoonArea();
         SetMoonArea(areaAmount);
         areasCompletedOnPath = Settings.GetAreasCompletedOnPath();
         UpdateUI();
@@ -305,7 +304,7 @@ public class MoonUI : MonoBehaviour {
 
         unroundedRotation = transform.rotation;
 
-        areaAmount = Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
+        areaAmount = GetSavedMoonArea();
 
         SetMoonArea(areaAmount);
 
@@ -313,6 +312,7 @@ public class MoonUI : MonoBehaviour {
     }
 
     public float GetSavedMoonArea() {
+        // 18 completed path areas fill the moon; e.g. 9 gives 0.5.
         return Mathf.Clamp01(Settings.GetAreasCompletedOnPath() / 18f);
     }
 
