@@ -56,6 +56,7 @@ public class FlagLetterUI : MonoBehaviour
 		{
 			Debug.Log("Highlight flag letter.");
 
+			int flagToHighlightIndex = -1;
 			for (int i = 0; i < World.instance.allFlags.Length; i++)
 			{
 				if (World.instance.allFlags[i] == flag)
@@ -72,8 +73,6 @@ public class FlagLetterUI : MonoBehaviour
 			StartCoroutine(HighlightRoutine(flagToHighlightIndex));
 		}
 	}
-
-	int flagToHighlightIndex = -1;
 
 	IEnumerator HighlightRoutine(int index)
 	{
@@ -101,7 +100,6 @@ public class FlagLetterUI : MonoBehaviour
 		}
 
 		flagLetterTexts[index].transform.localScale = defaultScale;
-		flagToHighlightIndex = -1;
 	}
 
 	/// <summary>
